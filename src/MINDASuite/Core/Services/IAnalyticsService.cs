@@ -1,0 +1,7 @@
+namespace DORVIREN.MINDASuite.Core.Services
+{
+	public interface IAnalyticsService
+	{
+		void TrackEvent(string category, string userId, string herd, string action, string label);
+	}
+}
