@@ -33,12 +33,22 @@ namespace DORVIREN.MINDAMating.Core.Services
 		}
 
 		/// <summary>
-		/// Replaces the stored herds with those the web service serves now.
+		/// Replaces the stored herds with those the web service serves now, keeping each herd's
+		/// holding pen count until the next count is downloaded. The table is only cleared when a
+		/// herd is no longer served, so a herd still served is never missing while others read it.
 		/// </summary>
 		public void DownloadHerdsSync()
 		{
 			List<Herd> herds = _apiService.GetHerds().ToList();
-			_queryService.DeleteAllHerds();
+			List<Herd> stored = _queryService.GetAllHerds().ToList();
+			foreach (Herd herd in herds)
+			{
+				herd.EventsInHoldingPen = stored.Where(x => x.AnimalGroupBPNumber == herd.AnimalGroupBPNumber).Select(x => x.EventsInHoldingPen).FirstOrDefault();
+			}
+			if (stored.Any(x => !herds.Any(y => y.AnimalGroupBPNumber == x.AnimalGroupBPNumber)))
+			{
+				_queryService.DeleteAllHerds();
+			}
 			_queryService.InsertAllHerds(herds);
 		}
 
