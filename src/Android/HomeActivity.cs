@@ -25,6 +25,7 @@ using DORVIREN.MINDASuite.Core.Android.Services;
 using DORVIREN.MINDASuite.Core.Android.Utilities;
 using DORVIREN.MINDASuite.Core.Android.Utilities.Events;
 using DORVIREN.MINDASuite.Core.Infrastructure;
+using DORVIREN.MINDASuite.Core.Services;
 using DORVIREN.MINDASuite.Core.Utilities;
 using Com.Slidingmenu.Lib.App;
 
