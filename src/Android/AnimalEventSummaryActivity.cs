@@ -51,6 +51,7 @@ namespace DORVIREN.MINDAMating.Android
 			
 			FindViewById<Button>(Resource.Id.removeEventButton).Click += Remove_Click;
 			FindViewById<Button>(Resource.Id.removeEventButton).Text = ViewModel.DeleteLabel;
+			FindViewById<Button>(Resource.Id.AddAnotherCow).Click += AddAnotherAnimal_Click;
 			
 			//set up the linkages
 			((LinearLayout)FindViewById<TextView>(Resource.Id.cowText).Parent).Click += FindAnimal_Click;

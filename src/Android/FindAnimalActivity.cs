@@ -17,11 +17,9 @@ using DORVIREN.MINDAMating.Core.Domain.Model;
 using DORVIREN.MINDAMating.Core.Services;
 using DORVIREN.MINDASuite.Core.Android;
 using DORVIREN.MINDASuite.Core.Domain;
-using DORVIREN.MINDAMating.Android.Services;
 using DORVIREN.MINDASuite.Core.Android.Utilities;
 using DORVIREN.MINDASuite.Core.Utilities;
 using DORVIREN.MINDAMating.Android.Adapters;
-using DORVIREN.MINDAMating.Core.Domain.Services.Validation;
 
 namespace DORVIREN.MINDAMating.Android
 {

@@ -72,6 +72,16 @@ namespace DORVIREN.MINDAMating.Android {
 			private Color() {
 			}
 			
+			public const int bodyTextColor = 2131165198;
+			
+			public const int c2 = 2131165199;
+			
+			public const int error = 2131165200;
+			
+			public const int grey = 2131165201;
+			
+			public const int hintTextColor = 2131165202;
+			
 			public const int minda_blue = 2131165186;
 			
 			public const int minda_bluegrey = 2131165196;
@@ -178,9 +188,13 @@ namespace DORVIREN.MINDAMating.Android {
 			
 			public const int minda_logo = 2130837537;
 			
+			public const int mobie128x128 = 2130837550;
+			
 			public const int radiobutton_tab = 2130837538;
 			
 			public const int radiobutton_tab_textcolor = 2130837539;
+			
+			public const int rotation = 2130837551;
 			
 			public const int rounded_corners = 2130837540;
 			
@@ -251,6 +265,8 @@ namespace DORVIREN.MINDAMating.Android {
 			public const int CowName = 2131034180;
 			
 			public const int CowNumber = 2131034139;
+			
+			public const int DataListView = 2131034203;
 			
 			public const int Date = 2131034118;
 			
@@ -356,6 +372,8 @@ namespace DORVIREN.MINDAMating.Android {
 			
 			public const int SignInButton = 2131034194;
 			
+			public const int SignInError = 2131034204;
+			
 			public const int SignOut = 2131034189;
 			
 			public const int SyncButton = 2131034165;
@@ -378,21 +396,157 @@ namespace DORVIREN.MINDAMating.Android {
 			
 			public const int Warning = 2131034117;
 			
+			public const int add_another = 2131034205;
+			
+			public const int added_cow_list = 2131034206;
+			
+			public const int backButton = 2131034207;
+			
+			public const int back_button = 2131034208;
+			
+			public const int batchSummary = 2131034209;
+			
+			public const int birth_id_cow_number_edittext = 2131034210;
+			
+			public const int birth_id_cow_ulin_edittext = 2131034211;
+			
+			public const int birth_id_panel = 2131034212;
+			
+			public const int birth_id_year_edittext = 2131034213;
+			
+			public const int btnBack = 2131034214;
+			
+			public const int btnNext = 2131034215;
+			
+			public const int btn_heat = 2131034216;
+			
+			public const int btn_mating = 2131034217;
+			
+			public const int btn_menu = 2131034218;
+			
+			public const int bullBirthIdText = 2131034219;
+			
+			public const int bullCodeText = 2131034220;
+			
+			public const int checkBoxRecordBulls = 2131034221;
+			
+			public const int cowSummary = 2131034222;
+			
+			public const int cowText = 2131034223;
+			
+			public const int datePicker1 = 2131034224;
+			
+			public const int dateText = 2131034225;
+			
+			public const int doneButton = 2131034226;
+			
+			public const int editTextFirstEntId = 2131034227;
+			
+			public const int editTextSecondEntId = 2131034228;
+			
+			public const int editTextThirdEntId = 2131034229;
+			
+			public const int eventTypeSummary = 2131034230;
+			
+			public const int find_animal_main_content = 2131034231;
+			
+			public const int find_parameters = 2131034232;
+			
 			public const int fullscreen = 2131034115;
+			
+			public const int herd_listView = 2131034233;
+			
+			public const int lblTopBanner = 2131034234;
 			
 			public const int left = 2131034112;
 			
 			public const int linearLayout1 = 2131034163;
 			
+			public const int linearLayout2 = 2131034235;
+			
+			public const int linearLayout3 = 2131034236;
+			
+			public const int listFavouriteSemenBatch = 2131034237;
+			
+			public const int listView1 = 2131034238;
+			
+			public const int listview_recent_events = 2131034239;
+			
+			public const int loading = 2131034240;
+			
+			public const int loadingLayoutRoot = 2131034241;
+			
+			public const int loading_text = 2131034242;
+			
 			public const int margin = 2131034114;
+			
+			public const int menu_herd_items = 2131034243;
+			
+			public const int menu_item_status = 2131034244;
+			
+			public const int menu_sign_out = 2131034245;
+			
+			public const int messageTextView = 2131034246;
+			
+			public const int navigation_title = 2131034247;
+			
+			public const int next_button = 2131034248;
+			
+			public const int nexttButton = 2131034249;
+			
+			public const int noHerdsAvailableTextView = 2131034250;
+			
+			public const int notification_description = 2131034251;
+			
+			public const int notification_view = 2131034252;
+			
+			public const int productText = 2131034253;
+			
+			public const int radioGroup = 2131034254;
 			
 			public const int radioGroup1 = 2131034146;
 			
+			public const int recent_events_message = 2131034255;
+			
+			public const int registration_number_edittext = 2131034256;
+			
+			public const int removeEventButton = 2131034257;
+			
 			public const int right = 2131034113;
+			
+			public const int selectBullCodeLayout = 2131034258;
+			
+			public const int selectDateLayout = 2131034259;
+			
+			public const int selectSemenBatchLayout = 2131034260;
+			
+			public const int selectTypeLayout = 2131034261;
 			
 			public const int selected_view = 2131034116;
 			
+			public const int semenBatchText = 2131034262;
+			
+			public const int semenBatchTextBox = 2131034263;
+			
+			public const int sireSummary = 2131034264;
+			
 			public const int slidingmenumain = 2131034197;
+			
+			public const int sync = 2131034265;
+			
+			public const int titleText = 2131034266;
+			
+			public const int toggle_birth_id_view_radio_button = 2131034267;
+			
+			public const int toggle_view_radio_button = 2131034268;
+			
+			public const int txt_app_version = 2131034269;
+			
+			public const int upButton = 2131034270;
+			
+			public const int user_display_name = 2131034271;
+			
+			public const int warningsText = 2131034272;
 		}
 		
 		public class Layout {
@@ -406,17 +560,31 @@ namespace DORVIREN.MINDAMating.Android {
 			
 			public const int AnimalEventSummary = 2130903040;
 			
+			public const int BullBirthIDView = 2130903066;
+			
+			public const int BullCodeView = 2130903067;
+			
 			public const int BullItem = 2130903041;
 			
 			public const int EnterBullCode = 2130903042;
 			
+			public const int EnterEventDateView = 2130903068;
+			
 			public const int EnterSemenBatch = 2130903043;
+			
+			public const int EnterSemenBatchView = 2130903069;
 			
 			public const int EventAnimal = 2130903044;
 			
+			public const int EventSummaryView = 2130903070;
+			
 			public const int ExpandRecentEvent = 2130903045;
 			
+			public const int ExpandRecentEventView = 2130903071;
+			
 			public const int FavouriteItem = 2130903046;
+			
+			public const int find_animal = 2130903072;
 			
 			public const int FindAnimal = 2130903047;
 			
@@ -432,11 +600,15 @@ namespace DORVIREN.MINDAMating.Android {
 			
 			public const int Home = 2130903053;
 			
+			public const int HomeMenuLayout = 2130903073;
+			
 			public const int ListItem = 2130903054;
 			
 			public const int Loading = 2130903055;
 			
 			public const int MenuHerdItem = 2130903056;
+			
+			public const int OptionsSelectorView = 2130903074;
 			
 			public const int PickEventDate = 2130903057;
 			

@@ -264,6 +264,7 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 			clone.HerdName = Event.HerdName;
 			clone.HerdCustomerName = Event.HerdCustomerName;
 			clone.BullDisplayId = Event.BullDisplayId;
+			clone.AssociatedCows = new System.Collections.Generic.List<AssociatedCow>();
 
             _queryService.UpdateEvent(clone);
 
