@@ -21,7 +21,8 @@ namespace DORVIREN.MINDAMating.Core.Services
 		public event Action<AnimalEvent> UploadSuccess;
 		public event Action<AnimalEvent, string> UploadFail;
 		/// <summary>
-		/// Raised after every pass while online, with the number of events fully uploaded in it.
+		/// Raised after every pass, with the number of events fully uploaded in it (none offline), so
+		/// the home screen rebinds its recent events.
 		/// </summary>
 		public event Action<int> UploadsCompleted;
 
@@ -35,6 +36,7 @@ namespace DORVIREN.MINDAMating.Core.Services
 		{
 			if (!connected)
 			{
+				UploadsCompleted?.Invoke(0);
 				return;
 			}
 			int uploaded = 0;
