@@ -75,20 +75,16 @@ namespace DORVIREN.MINDAMating.Android
 
 			IoC.Setup(builder =>
 			{
-				builder.RegisterInstance(settingsService).As<ISettingsService>();
 				builder.RegisterInstance(analyticsService).As<IAnalyticsService>();
 				builder.RegisterInstance(settings).As<MatingApplicationSettings>().As<MindaApplicationSettings>();
 				builder.RegisterInstance(queryService).As<IQueryService>();
-				builder.RegisterInstance(oAuth2Client);
 				builder.RegisterInstance(authorizationService).As<IMindaAuthorizationService>();
-				builder.RegisterInstance(apiService).As<IMindaMatingAPIService>().As<IMindaAPIService>();
 				builder.RegisterInstance(accountManagerHelper);
 				builder.RegisterInstance(new CredentialsService(accountManagerHelper)).As<ICredentialsService>();
 				builder.RegisterInstance(new AuthTokenType(MatingAppConstants.ClientId));
 				builder.RegisterInstance(ConnectivityService);
 				builder.RegisterInstance(State);
 				builder.RegisterInstance(RefreshService);
-				builder.RegisterInstance(UploadService);
 				builder.RegisterInstance(new ApplicationState(queryService, settings));
 
 				builder.RegisterType<HomeViewModel>();

@@ -37,7 +37,7 @@ namespace Android.App
 	/// <summary>
 	/// The app's process-wide context; the device creates the [Application] class first.
 	/// </summary>
-	public class Application : ContextWrapper
+	public class Application : Context
 	{
 		public Application(IntPtr javaReference, JniHandleOwnership transfer)
 		{
@@ -56,12 +56,11 @@ namespace Android.App
 	/// <summary>
 	/// A screen. The device calls the lifecycle methods in Android's order.
 	/// </summary>
-	public class Activity : ContextWrapper
+	public class Activity : Context
 	{
 		private Window _window;
 
 		internal bool Resumed;
-		internal Result ResultCode = Result.Canceled;
 
 		public Intent Intent { get; set; }
 
@@ -74,12 +73,12 @@ namespace Android.App
 
 		public Window Window
 		{
-			get { return _window ?? (_window = new Window(this)); }
+			get { return _window ?? (_window = new Window()); }
 		}
 
 		public LayoutInflater LayoutInflater
 		{
-			get { return LayoutInflater.From(this); }
+			get { return new LayoutInflater(); }
 		}
 
 		/// <summary>
@@ -131,15 +130,10 @@ namespace Android.App
 
 		public void SetContentView(int layoutResID)
 		{
-			Window.SetContentView(LayoutInflater.Inflate(layoutResID, null));
+			Window.Decor.AddView(LayoutInflater.Inflate(layoutResID, null));
 		}
 
-		public void SetContentView(View view)
-		{
-			Window.SetContentView(view);
-		}
-
-		public virtual View FindViewById(int id)
+		public View FindViewById(int id)
 		{
 			return Window.Decor.FindViewById(id);
 		}
@@ -159,7 +153,6 @@ namespace Android.App
 		/// </summary>
 		public void SetResult(Result resultCode)
 		{
-			ResultCode = resultCode;
 		}
 	}
 
@@ -180,7 +173,7 @@ namespace Android.App
 
 		private AlertDialog(Context context)
 		{
-			Owner = context as Activity;
+			Owner = (Activity)context;
 		}
 
 		public void Show()
@@ -188,14 +181,11 @@ namespace Android.App
 			if (IsShowing)
 				return;
 			IsShowing = true;
-			Owner = Owner ?? DeviceHost.Top;
 			DeviceHost.AddDialog(this);
 		}
 
 		internal void Dismiss()
 		{
-			if (!IsShowing)
-				return;
 			IsShowing = false;
 			DeviceHost.RemoveDialog(this);
 		}
@@ -205,9 +195,7 @@ namespace Android.App
 		/// </summary>
 		internal void Click(bool positive)
 		{
-			var handler = positive ? Positive : Negative;
-			if (handler != null)
-				handler(this, new DialogClickEventArgs(positive ? -1 : -2));
+			(positive ? Positive : Negative)?.Invoke(this, new DialogClickEventArgs());
 			Dismiss();
 		}
 
@@ -276,19 +264,13 @@ namespace Android.App
 		}
 	}
 
-	[Flags]
-	public enum PendingIntentFlags
-	{
-		UpdateCurrent = 0x8000000
-	}
-
 	public class PendingIntent : Java.Lang.Object
 	{
 		private PendingIntent()
 		{
 		}
 
-		public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+		public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, int flags)
 		{
 			return new PendingIntent();
 		}

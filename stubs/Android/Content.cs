@@ -91,10 +91,6 @@ namespace Android.Content
 		}
 	}
 
-	public class ContextWrapper : Context
-	{
-	}
-
 	public enum FileCreationMode
 	{
 		Private = 0
@@ -117,7 +113,6 @@ namespace Android.Content
 		public const string CategoryLauncher = "android.intent.category.LAUNCHER";
 
 		private Bundle _extras;
-		private readonly List<string> _categories = new List<string>();
 
 		internal Type ComponentType;
 
@@ -160,9 +155,12 @@ namespace Android.Content
 			return this;
 		}
 
+		/// <summary>
+		/// Only an intent from GetLaunchIntentForPackage gets a category, and no other app is
+		/// installed here: nothing keeps it.
+		/// </summary>
 		public Intent AddCategory(string category)
 		{
-			_categories.Add(category);
 			return this;
 		}
 
@@ -203,12 +201,6 @@ namespace Android.Content
 
 	public class DialogClickEventArgs : EventArgs
 	{
-		public DialogClickEventArgs(int which)
-		{
-			Which = which;
-		}
-
-		public int Which { get; private set; }
 	}
 
 	public interface ISharedPreferences
@@ -226,9 +218,7 @@ namespace Android.Content
 
 		ISharedPreferencesEditor PutString(string key, string value);
 
-		bool Commit();
-
-		void Apply();
+		void Commit();
 	}
 
 	/// <summary>
@@ -334,16 +324,10 @@ namespace Android.Content
 				return this;
 			}
 
-			public bool Commit()
+			public void Commit()
 			{
 				_preferences.Write(_changes);
 				_changes.Clear();
-				return true;
-			}
-
-			public void Apply()
-			{
-				Commit();
 			}
 		}
 	}
@@ -353,7 +337,6 @@ namespace Android.Content.PM
 {
 	public enum LaunchMode
 	{
-		Multiple = 0,
 		SingleTask = 2
 	}
 
@@ -366,12 +349,6 @@ namespace Android.Content.PM
 	public enum ConfigChanges
 	{
 		Orientation = 128
-	}
-
-	[Flags]
-	public enum PackageInfoFlags
-	{
-		Activities = 1
 	}
 
 	public class PackageInfo : Java.Lang.Object
@@ -391,7 +368,7 @@ namespace Android.Content.PM
 		/// <summary>
 		/// The app's own package, from its manifest.
 		/// </summary>
-		public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+		public PackageInfo GetPackageInfo(string packageName, int flags)
 		{
 			return new PackageInfo { VersionName = (string)Resources.Instance.Manifest.Attribute(XName.Get("versionName", AndroidNs)) };
 		}

@@ -37,11 +37,6 @@ namespace Android.App
 		internal static volatile bool Connected = true;
 		internal static bool KeyboardShown { get; private set; }
 
-		internal static bool IsUiThread
-		{
-			get { return Thread.CurrentThread == _uiThread; }
-		}
-
 		/// <summary>
 		/// Work posted to the UI thread and not finished yet.
 		/// </summary>
@@ -90,7 +85,7 @@ namespace Android.App
 			Post(Launch);
 		}
 
-		internal static void Post(Action action)
+		private static void Post(Action action)
 		{
 			Interlocked.Increment(ref _pending);
 			_queue.Add(action);
@@ -101,7 +96,7 @@ namespace Android.App
 		/// </summary>
 		internal static void RunOnUi(Action action)
 		{
-			if (IsUiThread)
+			if (Thread.CurrentThread == _uiThread)
 				action();
 			else
 				Post(action);
@@ -134,7 +129,7 @@ namespace Android.App
 		/// An exception thrown by app code on the UI thread would crash the app on Android; here it
 		/// is told on standard error and the device goes on.
 		/// </summary>
-		internal static void Safe(Action action)
+		private static void Safe(Action action)
 		{
 			try
 			{
@@ -159,10 +154,8 @@ namespace Android.App
 		private static void Launch()
 		{
 			var types = AppTypes();
-			var appType = types.FirstOrDefault(t => t.IsDefined(typeof(ApplicationAttribute), false));
-			var launcher = types.FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>() != null && t.GetCustomAttribute<ActivityAttribute>().MainLauncher);
-			if (appType == null || launcher == null)
-				throw new InvalidOperationException("The app needs an [Application] class and an activity marked MainLauncher = true");
+			var appType = types.First(t => t.IsDefined(typeof(ApplicationAttribute), false));
+			var launcher = types.First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
 			AppAssembly = appType.Assembly;
 			App = (Application)Activator.CreateInstance(appType, IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
 			Safe(App.OnCreate);
@@ -208,8 +201,7 @@ namespace Android.App
 		private static void Open(Intent intent)
 		{
 			var type = intent.ComponentType;
-			var attribute = type.GetCustomAttribute<ActivityAttribute>();
-			bool singleTask = attribute != null && attribute.LaunchMode == LaunchMode.SingleTask;
+			bool singleTask = type.GetCustomAttribute<ActivityAttribute>().LaunchMode == LaunchMode.SingleTask;
 			var top = Top;
 			var existing = _stack.LastOrDefault(a => a.GetType() == type && !a.IsFinishing);
 			var cleared = new List<Activity>();
@@ -229,7 +221,7 @@ namespace Android.App
 			}
 			if (existing != null && singleTask)
 			{
-				Call(() => existing.OnNewIntent(intent));
+				Safe(() => existing.OnNewIntent(intent));
 				Resume(existing);
 			}
 			else
@@ -243,15 +235,12 @@ namespace Android.App
 		private static void Create(Type type, Intent intent)
 		{
 			var attribute = type.GetCustomAttribute<ActivityAttribute>();
-			if (attribute != null)
-			{
-				Resources.Instance.CheckReference(attribute.Theme, type.Name);
-				Resources.Instance.CheckReference(attribute.Icon, type.Name);
-			}
+			Resources.Instance.CheckReference(attribute.Theme, type.Name);
+			Resources.Instance.CheckReference(attribute.Icon, type.Name);
 			var activity = (Activity)Activator.CreateInstance(type);
 			activity.Intent = intent;
 			_stack.Add(activity);
-			Call(() => activity.DispatchCreate(null));
+			Safe(() => activity.DispatchCreate(null));
 			if (activity.IsFinishing)
 			{
 				// Finish in OnCreate: Android goes straight to OnDestroy.
@@ -288,31 +277,26 @@ namespace Android.App
 
 		private static void Resume(Activity activity)
 		{
-			Call(activity.OnResume);
+			Safe(activity.OnResume);
 			activity.Resumed = true;
 			// The first layout pass after the activity comes on screen.
-			Post(activity.Window.RaiseGlobalLayout);
+			Post(activity.Window.Observer.RaiseGlobalLayout);
 		}
 
 		private static void Pause(Activity activity)
 		{
-			Call(activity.OnPause);
+			Safe(activity.OnPause);
 			activity.Resumed = false;
 		}
 
 		private static void Destroy(Activity activity)
 		{
 			activity.IsFinishing = true;
-			Call(activity.OnDestroy);
+			Safe(activity.OnDestroy);
 			lock (_dialogs)
 			{
 				_dialogs.RemoveAll(d => d.Owner == activity);
 			}
-		}
-
-		private static void Call(Action action)
-		{
-			Safe(action);
 		}
 
 		#endregion
@@ -345,7 +329,7 @@ namespace Android.App
 			KeyboardShown = shown;
 			var top = Top;
 			if (top != null)
-				Post(top.Window.RaiseGlobalLayout);
+				Post(top.Window.Observer.RaiseGlobalLayout);
 		}
 
 		#endregion
@@ -361,14 +345,6 @@ namespace Android.App
 				DeviceHost.Post(() => d(state));
 			}
 
-			public override void Send(SendOrPostCallback d, object state)
-			{
-				if (IsUiThread)
-					d(state);
-				else
-					Invoke(() => { d(state); return 0; });
-			}
-
 			public override void OperationStarted()
 			{
 				Interlocked.Increment(ref _asyncOperations);
@@ -379,10 +355,6 @@ namespace Android.App
 				Interlocked.Decrement(ref _asyncOperations);
 			}
 
-			public override SynchronizationContext CreateCopy()
-			{
-				return this;
-			}
 		}
 	}
 }

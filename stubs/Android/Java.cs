@@ -12,16 +12,6 @@ namespace Java.Lang
 	public class Object
 	{
 	}
-
-	/// <summary>
-	/// Text, plain or styled.
-	/// </summary>
-	public interface ICharSequence
-	{
-		int Length();
-
-		string ToString();
-	}
 }
 
 namespace Java.IO

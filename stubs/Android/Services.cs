@@ -110,8 +110,8 @@ namespace Android.Accounts
 	}
 
 	/// <summary>
-	/// The device's account store, kept in DATA/accounts.xml: accounts with their password and
-	/// auth tokens by type.
+	/// The device's account store, kept in DATA/accounts.xml: accounts with their auth tokens by
+	/// type.
 	/// </summary>
 	public class AccountManager : Java.Lang.Object
 	{
@@ -142,35 +142,31 @@ namespace Android.Accounts
 		}
 
 		/// <summary>
-		/// False when the account is there already.
+		/// The app adds its account with no password or user data; nothing when it is there
+		/// already.
 		/// </summary>
-		public bool AddAccountExplicitly(Account account, string password, Bundle userdata)
+		public void AddAccountExplicitly(Account account, string password, Bundle userdata)
 		{
 			lock (_store)
 			{
 				if (Find(account) != null)
-					return false;
-				_store.Add(new XElement("account", new XAttribute("name", account.Name), new XAttribute("type", account.Type), password == null ? null : new XAttribute("password", password)));
+					return;
+				_store.Add(new XElement("account", new XAttribute("name", account.Name), new XAttribute("type", account.Type)));
 				_store.Save(_path);
-				return true;
 			}
 		}
 
-		public bool RemoveAccountExplicitly(Account account)
+		public void RemoveAccountExplicitly(Account account)
 		{
 			lock (_store)
 			{
-				var element = Find(account);
-				if (element == null)
-					return false;
-				element.Remove();
+				Find(account).Remove();
 				_store.Save(_path);
-				return true;
 			}
 		}
 
 		/// <summary>
-		/// Keeps the token with a stored account; nothing for an unknown one.
+		/// Keeps the token with a stored account; nothing for one removed meanwhile.
 		/// </summary>
 		public void SetAuthToken(Account account, string authTokenType, string authToken)
 		{
@@ -180,8 +176,7 @@ namespace Android.Accounts
 				if (element == null)
 					return;
 				element.Elements("token").Where(e => (string)e.Attribute("type") == authTokenType).Remove();
-				if (authToken != null)
-					element.Add(new XElement("token", new XAttribute("type", authTokenType), authToken));
+				element.Add(new XElement("token", new XAttribute("type", authTokenType), authToken));
 				_store.Save(_path);
 			}
 		}
@@ -312,7 +307,7 @@ namespace Android.Gms.Analytics
 
 			public IDictionary<string, string> Build()
 			{
-				return new Dictionary<string, string>(_hit);
+				return _hit;
 			}
 		}
 	}

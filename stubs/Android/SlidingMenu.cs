@@ -1,7 +1,6 @@
 // Stand-in for the SlidingMenu library (Com.Slidingmenu.Lib) the app links, on this host: not the
 // library itself. Only what the app calls.
 using Android.App;
-using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -13,7 +12,7 @@ namespace Com.Slidingmenu.Lib
 	/// </summary>
 	public class SlidingMenu : RelativeLayout
 	{
-		public SlidingMenu(Context context) : base(context)
+		public SlidingMenu()
 		{
 			Visibility = ViewStates.Gone;
 		}
@@ -53,7 +52,7 @@ namespace Com.Slidingmenu.Lib.App
 			{
 				if (_slidingMenu == null)
 				{
-					_slidingMenu = new SlidingMenu(this);
+					_slidingMenu = new SlidingMenu();
 					Window.Decor.AddView(_slidingMenu);
 				}
 				return _slidingMenu;
@@ -83,7 +82,6 @@ namespace Com.Slidingmenu.Lib.App
 
 		public void SetBehindContentView(int layoutResID)
 		{
-			SlidingMenu.RemoveAllViews();
 			SlidingMenu.AddView(LayoutInflater.Inflate(layoutResID, null));
 		}
 

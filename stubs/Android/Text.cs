@@ -1,62 +1,32 @@
 // Stand-in for the Android platform's Android.Text, Android.Text.Method and Android.Graphics on this
 // host: not Android itself. Only what the app calls.
 using System;
-using System.Globalization;
-using System.Net;
 using System.Text.RegularExpressions;
-using Java.Lang;
 
 namespace Android.Text
 {
-	public interface ISpanned : ICharSequence
-	{
-	}
-
-	/// <summary>
-	/// Plain text as a char sequence; styles are not kept.
-	/// </summary>
-	internal sealed class CharSequence : Java.Lang.Object, ISpanned
-	{
-		private readonly string _text;
-
-		internal CharSequence(string text)
-		{
-			_text = text;
-		}
-
-		public int Length()
-		{
-			return _text.Length;
-		}
-
-		public override string ToString()
-		{
-			return _text;
-		}
-	}
-
 	public static class Html
 	{
 		/// <summary>
-		/// The text of an HTML fragment: tags dropped, blocks and line breaks as new lines, entities
-		/// decoded, white space collapsed.
+		/// The text of an HTML fragment: tags dropped, paragraphs and headings as new lines, white
+		/// space collapsed; styles are not kept.
 		/// </summary>
-		public static ISpanned FromHtml(string source)
+		public static string FromHtml(string source)
 		{
-			var text = Regex.Replace(source, @"<(head|style|script)\b.*?</\1\s*>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-			text = Regex.Replace(text, @"\s+", " ");
-			text = Regex.Replace(text, @"<br\s*/?>", "\n", RegexOptions.IgnoreCase);
-			text = Regex.Replace(text, @"</?(p|div|h[1-6]|ul|ol|li)\b[^>]*>", "\n\n", RegexOptions.IgnoreCase);
-			text = WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", ""));
+			var text = Regex.Replace(source, @"\s+", " ");
+			text = Regex.Replace(text, @"</?(p|h\d)\b[^>]*>", "\n\n");
+			text = Regex.Replace(text, "<[^>]*>", "");
 			text = Regex.Replace(text, @" *\n *", "\n");
-			text = Regex.Replace(text, @"\n{3,}", "\n\n");
-			return new CharSequence(text.Trim());
+			return Regex.Replace(text, @"\n{3,}", "\n\n").Trim();
 		}
 	}
 
 	public interface IInputFilter
 	{
-		ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend);
+		/// <summary>
+		/// What of source may go in at the caret of dest; null keeps it all.
+		/// </summary>
+		string FilterFormatted(string source, string dest);
 	}
 
 	/// <summary>
@@ -71,14 +41,12 @@ namespace Android.Text
 			_max = max;
 		}
 
-		public ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
+		public string FilterFormatted(string source, string dest)
 		{
-			int keep = _max - (dest.Length() - (dend - dstart));
+			int keep = _max - dest.Length;
 			if (keep <= 0)
-				return new CharSequence("");
-			if (keep >= end - start)
-				return null;
-			return new CharSequence(source.ToString().Substring(start, keep));
+				return "";
+			return keep >= source.Length ? null : source.Substring(0, keep);
 		}
 	}
 
@@ -87,8 +55,7 @@ namespace Android.Text
 	{
 		ClassText = 1,
 		ClassNumber = 2,
-		TextVariationPassword = 0x80,
-		TextFlagCapCharacters = 0x1000
+		TextVariationPassword = 0x80
 	}
 
 	public class TextChangedEventArgs : EventArgs
@@ -98,58 +65,30 @@ namespace Android.Text
 
 namespace Android.Text.Method
 {
-	public interface IMovementMethod
-	{
-	}
-
 	/// <summary>
 	/// Makes links in a text view tappable; there is nothing to tap on this device.
 	/// </summary>
-	public class LinkMovementMethod : Java.Lang.Object, IMovementMethod
+	public class LinkMovementMethod : Java.Lang.Object
 	{
-		private static readonly LinkMovementMethod _instance = new LinkMovementMethod();
-
-		public static IMovementMethod Instance
-		{
-			get { return _instance; }
-		}
+		public static readonly LinkMovementMethod Instance = new LinkMovementMethod();
 	}
 }
 
 namespace Android.Graphics
 {
+	/// <summary>
+	/// Nothing is drawn on this device, so a colour keeps no value.
+	/// </summary>
 	public struct Color
 	{
-		private readonly int _argb;
-
-		public Color(int argb)
-		{
-			_argb = argb;
-		}
-
 		public static Color Black
 		{
-			get { return new Color(unchecked((int)0xFF000000)); }
+			get { return new Color(); }
 		}
 
 		public static Color Red
 		{
-			get { return new Color(unchecked((int)0xFFFF0000)); }
-		}
-
-		/// <summary>
-		/// #RGB, #ARGB, #RRGGBB or #AARRGGBB, as resource colours are written.
-		/// </summary>
-		public static Color ParseColor(string colorString)
-		{
-			var hex = colorString.TrimStart('#');
-			if (!colorString.StartsWith("#") || (hex.Length != 3 && hex.Length != 4 && hex.Length != 6 && hex.Length != 8))
-				throw new ArgumentException("Unknown color " + colorString);
-			if (hex.Length <= 4)
-				hex = string.Concat(Array.ConvertAll(hex.ToCharArray(), c => new string(c, 2)));
-			if (hex.Length == 6)
-				hex = "FF" + hex;
-			return new Color(unchecked((int)uint.Parse(hex, NumberStyles.HexNumber)));
+			get { return new Color(); }
 		}
 	}
 }
@@ -158,11 +97,11 @@ namespace Android.Graphics.Drawables
 {
 	public class Drawable : Java.Lang.Object
 	{
-		internal int Alpha = 255;
-
+		/// <summary>
+		/// Nothing is drawn on this device.
+		/// </summary>
 		public void SetAlpha(int alpha)
 		{
-			Alpha = alpha;
 		}
 	}
 }

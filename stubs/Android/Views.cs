@@ -23,7 +23,6 @@ namespace Android.Views
 		Gone = 8
 	}
 
-	[Flags]
 	public enum SoftInput
 	{
 		StateHidden = 2,
@@ -57,10 +56,6 @@ namespace Android.Views
 		public Keycode KeyCode { get; private set; }
 	}
 
-	public interface IViewParent
-	{
-	}
-
 	/// <summary>
 	/// A view. Sizes follow the screen: the content is 300 px shorter than the root while the
 	/// soft keyboard is shown.
@@ -68,9 +63,8 @@ namespace Android.Views
 	public class View : Java.Lang.Object
 	{
 		private EventHandler _click;
-		private ViewTreeObserver _observer;
 
-		public View(Context context)
+		public View()
 		{
 			Enabled = true;
 			Background = new Drawable();
@@ -84,19 +78,17 @@ namespace Android.Views
 
 		public bool Clickable { get; set; }
 
-		public IViewParent Parent { get; internal set; }
+		public ViewGroup Parent { get; internal set; }
 
 		public Drawable Background { get; private set; }
-
-		internal Animation Animation;
 
 		public View RootView
 		{
 			get
 			{
 				var view = this;
-				while (view.Parent is View)
-					view = (View)view.Parent;
+				while (view.Parent != null)
+					view = view.Parent;
 				return view;
 			}
 		}
@@ -122,7 +114,7 @@ namespace Android.Views
 
 		public ViewTreeObserver ViewTreeObserver
 		{
-			get { return Window != null ? Window.Observer : _observer ?? (_observer = new ViewTreeObserver()); }
+			get { return Window.Observer; }
 		}
 
 		public IBinder WindowToken
@@ -153,20 +145,14 @@ namespace Android.Views
 
 		public event EventHandler<KeyEventArgs> KeyPress;
 
-		public virtual bool PerformClick()
+		public virtual void PerformClick()
 		{
-			if (_click == null)
-				return false;
-			_click(this, EventArgs.Empty);
-			return true;
+			_click?.Invoke(this, EventArgs.Empty);
 		}
 
-		public bool RequestFocus()
+		public void RequestFocus()
 		{
-			if (Window == null)
-				return false;
-			Window.Focus(this);
-			return true;
+			Window.Focused = this;
 		}
 
 		public View FindViewById(int id)
@@ -176,7 +162,7 @@ namespace Android.Views
 			var group = this as ViewGroup;
 			if (group == null)
 				return null;
-			foreach (var child in group.Children.ToList())
+			foreach (var child in group.Children)
 			{
 				var found = child.FindViewById(id);
 				if (found != null)
@@ -198,14 +184,15 @@ namespace Android.Views
 		{
 		}
 
+		/// <summary>
+		/// Nothing moves on this device.
+		/// </summary>
 		public void StartAnimation(Animation animation)
 		{
-			Animation = animation;
 		}
 
 		public void ClearAnimation()
 		{
-			Animation = null;
 		}
 
 		/// <summary>
@@ -243,36 +230,14 @@ namespace Android.Views
 		}
 	}
 
-	public class ViewGroup : View, IViewParent
+	public class ViewGroup : View
 	{
 		internal readonly List<View> Children = new List<View>();
 
-		public ViewGroup(Context context) : base(context)
-		{
-		}
-
-		public virtual int ChildCount
-		{
-			get { return Children.Count; }
-		}
-
-		public virtual View GetChildAt(int index)
-		{
-			return index >= 0 && index < Children.Count ? Children[index] : null;
-		}
-
 		public void AddView(View child)
 		{
-			if (child.Parent != null)
-				throw new InvalidOperationException("The specified child already has a parent.");
 			child.Parent = this;
 			Children.Add(child);
-		}
-
-		public void RemoveView(View child)
-		{
-			if (Children.Remove(child))
-				child.Parent = null;
 		}
 
 		public void RemoveAllViews()
@@ -288,7 +253,7 @@ namespace Android.Views
 	/// </summary>
 	internal sealed class DecorView : FrameLayout
 	{
-		internal DecorView(Context context, Window window) : base(context)
+		internal DecorView(Window window)
 		{
 			Window = window;
 		}
@@ -312,7 +277,6 @@ namespace Android.Views
 		{
 			get { return DeviceHost.ScreenWidth; }
 		}
-
 	}
 
 	public interface IWindowManager
@@ -321,21 +285,18 @@ namespace Android.Views
 	}
 
 	/// <summary>
-	/// An activity's window: the decor view with the content frame (and a sliding menu), the focused
+	/// An activity's window: the decor view with the content (and a sliding menu), the focused
 	/// view, the soft input mode.
 	/// </summary>
 	public class Window : Java.Lang.Object, IBinder, IWindowManager
 	{
 		internal readonly DecorView Decor;
-		internal readonly FrameLayout Content;
 		internal readonly ViewTreeObserver Observer = new ViewTreeObserver();
 		internal View Focused;
 
-		internal Window(Activity activity)
+		internal Window()
 		{
-			Decor = new DecorView(activity, this);
-			Content = new FrameLayout(activity);
-			Decor.AddView(Content);
+			Decor = new DecorView(this);
 		}
 
 		public IWindowManager WindowManager
@@ -353,167 +314,63 @@ namespace Android.Views
 		/// </summary>
 		public void SetSoftInputMode(SoftInput mode)
 		{
-			var state = mode & (SoftInput)0x0f;
-			if (state == SoftInput.StateVisible || state == SoftInput.StateAlwaysVisible)
-				DeviceHost.SetKeyboard(true);
-			else if (state == SoftInput.StateHidden || state == SoftInput.StateAlwaysHidden)
-				DeviceHost.SetKeyboard(false);
-		}
-
-		internal void SetContentView(View view)
-		{
-			Content.RemoveAllViews();
-			Content.AddView(view);
-		}
-
-		internal void RaiseGlobalLayout()
-		{
-			Observer.RaiseGlobalLayout();
-		}
-
-		internal void Focus(View view)
-		{
-			Focused = view;
-		}
-	}
-
-	public class InflateException : Exception
-	{
-		public InflateException(string message) : base(message)
-		{
+			DeviceHost.SetKeyboard(mode == SoftInput.StateVisible || mode == SoftInput.StateAlwaysVisible);
 		}
 	}
 
 	/// <summary>
-	/// Builds views from the app's layout files: element names are view classes, and the android:
-	/// attributes id, text, hint, visibility, enabled, checked, clickable, inputType and maxLength
-	/// are read; any other "@type/name" must name a resource of the app.
+	/// Builds views from the app's layout files: element names are view classes of Android.Widget,
+	/// and the android: attributes id, text, hint, visibility, checked and inputType are read.
 	/// </summary>
 	public class LayoutInflater : Java.Lang.Object
 	{
 		private static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
 		private static readonly Dictionary<string, InputTypes> _inputTypes = new Dictionary<string, InputTypes>
 		{
-			{ "text", InputTypes.ClassText }, { "number", InputTypes.ClassNumber },
-			{ "textCapCharacters", InputTypes.ClassText | InputTypes.TextFlagCapCharacters },
+			{ "number", InputTypes.ClassNumber },
 			{ "textPassword", InputTypes.ClassText | InputTypes.TextVariationPassword }
 		};
 
-
-		private readonly Context _context;
-
-		private LayoutInflater(Context context)
-		{
-			_context = context;
-		}
-
-		public static LayoutInflater From(Context context)
-		{
-			return new LayoutInflater(context);
-		}
-
+		/// <summary>
+		/// The app passes no root: the view is returned unattached.
+		/// </summary>
 		public View Inflate(int resource, ViewGroup root)
 		{
-			return Inflate(resource, root, root != null);
+			return Build(Resources.Instance.Xml("layout", Resources.Instance.Name(resource).Item2));
 		}
 
-		public View Inflate(int resource, ViewGroup root, bool attachToRoot)
+		private View Build(XElement element)
 		{
-			return Inflate(Resources.Instance.Name(resource).Item2, root, attachToRoot);
-		}
-
-		private View Inflate(string layout, ViewGroup root, bool attachToRoot)
-		{
-			var xml = Resources.Instance.Xml("layout", layout);
-			if (xml.Name.LocalName == "merge")
-			{
-				foreach (var element in xml.Elements())
-					root.AddView(Build(element, layout));
-				return root;
-			}
-			var view = Build(xml, layout);
-			if (root != null && attachToRoot)
-			{
-				root.AddView(view);
-				return root;
-			}
-			return view;
-		}
-
-		private View Build(XElement element, string layout)
-		{
-			View view;
-			if (element.Name.LocalName == "include")
-			{
-				var reference = (string)element.Attribute("layout");
-				Resources.Instance.CheckReference(reference, "layout/" + layout);
-				view = Inflate(reference.Substring(reference.IndexOf('/') + 1), null, false);
-			}
-			else
-			{
-				view = Create(element.Name.LocalName, layout);
-			}
+			var type = typeof(View).Assembly.GetType("Android.Widget." + element.Name.LocalName, true);
+			var view = (View)Activator.CreateInstance(type);
 			foreach (var attribute in element.Attributes().Where(a => a.Name.Namespace == AndroidNs))
-				Apply(view, attribute.Name.LocalName, attribute.Value, layout);
-			foreach (var child in element.Elements().Where(e => e.Name.LocalName != "requestFocus"))
-				((ViewGroup)view).AddView(Build(child, layout));
+				Apply(view, attribute.Name.LocalName, attribute.Value);
+			foreach (var child in element.Elements())
+				((ViewGroup)view).AddView(Build(child));
 			return view;
 		}
 
-		private View Create(string name, string layout)
+		private static void Apply(View view, string name, string value)
 		{
-			var type = name.Contains('.')
-				? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name, false, true)).FirstOrDefault(t => t != null)
-				: typeof(View).Assembly.GetType("Android.Widget." + name) ?? typeof(View).Assembly.GetType("Android.Views." + name);
-			if (type == null || !typeof(View).IsAssignableFrom(type) || type.IsAbstract)
-				throw new InflateException("layout/" + layout + ": Error inflating class " + name);
-			return (View)Activator.CreateInstance(type, _context);
-		}
-
-		private static void Apply(View view, string name, string value, string layout)
-		{
-			var text = view as TextView;
 			switch (name)
 			{
 				case "id":
 					view.Id = Resources.Instance.Id(value);
 					break;
 				case "text":
+					((TextView)view).Text = value;
+					break;
 				case "hint":
-					var resolved = value.StartsWith("@string/") ? Resources.Instance.Value("string", value.Substring(8)) : value;
-					if (text != null && name == "text")
-						text.Text = resolved;
-					else if (text != null)
-						text.Hint = resolved;
+					((TextView)view).Hint = value;
 					break;
 				case "visibility":
-					view.Visibility = value == "gone" ? ViewStates.Gone : value == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
-					break;
-				case "enabled":
-					view.Enabled = value != "false";
-					break;
-				case "clickable":
-					view.Clickable = value == "true";
+					view.Visibility = value == "gone" ? ViewStates.Gone : ViewStates.Visible;
 					break;
 				case "checked":
 					((CompoundButton)view).Checked = value == "true";
 					break;
 				case "inputType":
-					InputTypes inputType = 0;
-					foreach (var flag in value.Split('|'))
-					{
-						InputTypes part;
-						if (!_inputTypes.TryGetValue(flag.Trim(), out part))
-							throw new InflateException("layout/" + layout + ": unknown inputType " + flag);
-						inputType |= part;
-					}
-					text.InputType = inputType;
-					break;
-				case "maxLength":
-					text.SetFilters(new IInputFilter[] { new InputFilterLengthFilter(int.Parse(value)) });
-					break;
-				default:
-					Resources.Instance.CheckReference(value, "layout/" + layout);
+					((TextView)view).InputType = _inputTypes[value];
 					break;
 			}
 		}
@@ -565,16 +422,14 @@ namespace Android.Views.InputMethods
 	/// </summary>
 	public class InputMethodManager : Java.Lang.Object
 	{
-		public bool ShowSoftInput(View view, ShowFlags flags)
+		public void ShowSoftInput(View view, ShowFlags flags)
 		{
 			DeviceHost.SetKeyboard(true);
-			return true;
 		}
 
-		public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags)
+		public void HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags)
 		{
 			DeviceHost.SetKeyboard(false);
-			return true;
 		}
 	}
 }

@@ -3,54 +3,37 @@
 using System;
 using System.Linq;
 using Android.App;
-using Android.Content;
 using Android.Graphics;
 using Android.Text;
 using Android.Text.Method;
 using Android.Views;
 using Android.Views.InputMethods;
-using Java.Lang;
 
 namespace Android.Widget
 {
 	public class FrameLayout : ViewGroup
 	{
-		public FrameLayout(Context context) : base(context)
-		{
-		}
 	}
 
 	public class LinearLayout : ViewGroup
 	{
-		public LinearLayout(Context context) : base(context)
-		{
-		}
 	}
 
 	public class RelativeLayout : ViewGroup
 	{
-		public RelativeLayout(Context context) : base(context)
-		{
-		}
 	}
 
 	public class ScrollView : FrameLayout
 	{
-		public ScrollView(Context context) : base(context)
-		{
-		}
 	}
 
 	public class ImageView : View
 	{
-		public ImageView(Context context) : base(context)
-		{
-		}
 	}
 
 	public class ImageButton : ImageView
 	{
-		public ImageButton(Context context) : base(context)
+		public ImageButton()
 		{
 			Clickable = true;
 		}
@@ -65,10 +48,6 @@ namespace Android.Widget
 		private IInputFilter[] _filters = new IInputFilter[0];
 
 		internal int Selection;
-
-		public TextView(Context context) : base(context)
-		{
-		}
 
 		public enum BufferType
 		{
@@ -86,11 +65,7 @@ namespace Android.Widget
 			{
 				var text = value ?? "";
 				foreach (var filter in _filters)
-				{
-					var filtered = filter.FilterFormatted(new CharSequence(text), 0, text.Length, new CharSequence(""), 0, 0);
-					if (filtered != null)
-						text = filtered.ToString();
-				}
+					text = filter.FilterFormatted(text, "") ?? text;
 				_text = text;
 				Selection = 0;
 				TextChanged?.Invoke(this, new TextChangedEventArgs());
@@ -99,31 +74,30 @@ namespace Android.Widget
 
 		public string Hint { get; set; }
 
-		public ICharSequence HintFormatted
+		/// <summary>
+		/// Styled hint text; the styles are not kept.
+		/// </summary>
+		public string HintFormatted
 		{
-			get { return Hint == null ? null : new CharSequence(Hint); }
-			set { Hint = value == null ? null : value.ToString(); }
+			set { Hint = value; }
 		}
 
 		public InputTypes InputType { get; set; }
 
-		public IMovementMethod MovementMethod { get; set; }
-
-		internal Color TextColor;
+		public LinkMovementMethod MovementMethod { get; set; }
 
 		public void SetText(string text)
 		{
 			Text = text;
 		}
 
-		public void SetText(ICharSequence text, BufferType type)
+		public void SetText(string text, BufferType type)
 		{
-			Text = text == null ? null : text.ToString();
+			Text = text;
 		}
 
 		public void SetTextColor(Color color)
 		{
-			TextColor = color;
 		}
 
 		public void SetHintTextColor(Color color)
@@ -132,12 +106,12 @@ namespace Android.Widget
 
 		public void SetFilters(IInputFilter[] filters)
 		{
-			_filters = filters ?? new IInputFilter[0];
+			_filters = filters;
 		}
 
 		/// <summary>
-		/// The IME's action key: the EditorAction handlers (handled unless they say not), else Done
-		/// closes the keyboard.
+		/// The IME's action key (Done): the EditorAction handlers (handled unless they say not),
+		/// else it closes the keyboard.
 		/// </summary>
 		public void OnEditorAction(ImeAction actionCode)
 		{
@@ -149,8 +123,7 @@ namespace Android.Widget
 				if (args.Handled)
 					return;
 			}
-			if (actionCode == ImeAction.Done)
-				DeviceHost.SetKeyboard(false);
+			DeviceHost.SetKeyboard(false);
 		}
 
 		/// <summary>
@@ -159,42 +132,33 @@ namespace Android.Widget
 		/// </summary>
 		internal void Type(char c)
 		{
-			var inputClass = (int)InputType & 0x0f;
-			if (inputClass == (int)InputTypes.ClassNumber && !char.IsDigit(c))
+			if (InputType == InputTypes.ClassNumber && !char.IsDigit(c))
 				return;
-			if (inputClass == (int)InputTypes.ClassText && (InputType & InputTypes.TextFlagCapCharacters) != 0)
-				c = char.ToUpperInvariant(c);
 			var source = c.ToString();
-			int at = Math.Min(Selection, _text.Length);
 			foreach (var filter in _filters)
-			{
-				var filtered = filter.FilterFormatted(new CharSequence(source), 0, source.Length, new CharSequence(_text), at, at);
-				if (filtered != null)
-					source = filtered.ToString();
-			}
+				source = filter.FilterFormatted(source, _text) ?? source;
 			if (source.Length == 0)
 				return;
-			_text = _text.Insert(at, source);
-			Selection = at + source.Length;
+			_text = _text.Insert(Selection, source);
+			Selection += source.Length;
 			TextChanged?.Invoke(this, new TextChangedEventArgs());
 		}
 
 		/// <summary>
-		/// Del deletes the character before the caret.
+		/// Del (the only key here) deletes the character before the caret.
 		/// </summary>
 		internal override void OnKey(KeyEvent e)
 		{
-			if (e.Action != KeyEventActions.Down || e.KeyCode != Keycode.Del || Selection == 0 || _text.Length == 0)
+			if (e.Action != KeyEventActions.Down || Selection == 0)
 				return;
-			int at = Math.Min(Selection, _text.Length) - 1;
-			_text = _text.Remove(at, 1);
-			Selection = at;
+			Selection--;
+			_text = _text.Remove(Selection, 1);
 			TextChanged?.Invoke(this, new TextChangedEventArgs());
 		}
 
 		internal bool IsPassword
 		{
-			get { return ((int)InputType & 0xff0) == (int)InputTypes.TextVariationPassword; }
+			get { return (InputType & InputTypes.TextVariationPassword) != 0; }
 		}
 
 		public class EditorActionEventArgs : EventArgs
@@ -213,7 +177,7 @@ namespace Android.Widget
 
 	public class EditText : TextView
 	{
-		public EditText(Context context) : base(context)
+		public EditText()
 		{
 			Clickable = true;
 		}
@@ -225,15 +189,13 @@ namespace Android.Widget
 
 		public void SetSelection(int index)
 		{
-			if (index < 0 || index > Text.Length)
-				throw new IndexOutOfRangeException("setSelection " + index + " is out of bounds");
 			Selection = index;
 		}
 	}
 
 	public class Button : TextView
 	{
-		public Button(Context context) : base(context)
+		public Button()
 		{
 			Clickable = true;
 		}
@@ -242,10 +204,6 @@ namespace Android.Widget
 	public class CompoundButton : Button
 	{
 		private bool _checked;
-
-		public CompoundButton(Context context) : base(context)
-		{
-		}
 
 		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
@@ -257,9 +215,9 @@ namespace Android.Widget
 				if (_checked == value)
 					return;
 				_checked = value;
-				CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+				CheckedChange?.Invoke(this, new CheckedChangeEventArgs());
 				var group = Parent as RadioGroup;
-				if (value && group != null && this is RadioButton)
+				if (value && group != null)
 					group.Check(this);
 			}
 		}
@@ -269,28 +227,19 @@ namespace Android.Widget
 			Checked = !Checked;
 		}
 
-		public override bool PerformClick()
+		public override void PerformClick()
 		{
 			Toggle();
-			return base.PerformClick();
+			base.PerformClick();
 		}
 
 		public class CheckedChangeEventArgs : EventArgs
 		{
-			public CheckedChangeEventArgs(bool isChecked)
-			{
-				IsChecked = isChecked;
-			}
-
-			public bool IsChecked { get; private set; }
 		}
 	}
 
 	public class CheckBox : CompoundButton
 	{
-		public CheckBox(Context context) : base(context)
-		{
-		}
 	}
 
 	/// <summary>
@@ -298,10 +247,6 @@ namespace Android.Widget
 	/// </summary>
 	public class RadioButton : CompoundButton
 	{
-		public RadioButton(Context context) : base(context)
-		{
-		}
-
 		public override void Toggle()
 		{
 			if (!Checked)
@@ -311,10 +256,6 @@ namespace Android.Widget
 
 	public class RadioGroup : LinearLayout
 	{
-		public RadioGroup(Context context) : base(context)
-		{
-		}
-
 		internal void Check(View checkedButton)
 		{
 			foreach (var button in Children.OfType<RadioButton>().Where(b => b != checkedButton && b.Checked))
@@ -329,10 +270,6 @@ namespace Android.Widget
 	{
 		private DateTime _date = DateTime.Today;
 
-		public DatePicker(Context context) : base(context)
-		{
-		}
-
 		public DateTime DateTime
 		{
 			get { return _date; }
@@ -342,20 +279,10 @@ namespace Android.Widget
 
 	public enum ChoiceMode
 	{
-		None = 0,
 		Single = 1
 	}
 
-	public interface IListAdapter
-	{
-		int Count { get; }
-
-		long GetItemId(int position);
-
-		View GetView(int position, View convertView, ViewGroup parent);
-	}
-
-	public abstract class BaseAdapter : Java.Lang.Object, IListAdapter
+	public abstract class BaseAdapter : Java.Lang.Object
 	{
 		internal event Action Changed;
 
@@ -378,13 +305,12 @@ namespace Android.Widget
 
 	public abstract class AdapterView : ViewGroup
 	{
-		protected AdapterView(Context context) : base(context)
-		{
-		}
-
 		public event EventHandler<ItemClickEventArgs> ItemClick;
 
-		internal void RaiseItemClick(int position)
+		/// <summary>
+		/// A tap on row position.
+		/// </summary>
+		internal void ClickRow(int position)
 		{
 			ItemClick?.Invoke(this, new ItemClickEventArgs(position));
 		}
@@ -406,25 +332,18 @@ namespace Android.Widget
 	/// </summary>
 	public class ListView : AdapterView
 	{
-		private IListAdapter _adapter;
+		private BaseAdapter _adapter;
 		private bool _dirty;
 
-		public ListView(Context context) : base(context)
-		{
-		}
-
-		public IListAdapter Adapter
+		public BaseAdapter Adapter
 		{
 			get { return _adapter; }
 			set
 			{
-				var old = _adapter as BaseAdapter;
-				if (old != null)
-					old.Changed -= InvalidateViews;
+				if (_adapter != null)
+					_adapter.Changed -= InvalidateViews;
 				_adapter = value;
-				var adapter = value as BaseAdapter;
-				if (adapter != null)
-					adapter.Changed += InvalidateViews;
+				_adapter.Changed += InvalidateViews;
 				RemoveAllViews();
 				_dirty = true;
 			}
@@ -432,19 +351,13 @@ namespace Android.Widget
 
 		public ChoiceMode ChoiceMode { get; set; }
 
-		public override int ChildCount
-		{
-			get
-			{
-				Layout();
-				return base.ChildCount;
-			}
-		}
-
-		public override View GetChildAt(int index)
+		/// <summary>
+		/// The view of row index.
+		/// </summary>
+		public View GetChildAt(int index)
 		{
 			Layout();
-			return base.GetChildAt(index);
+			return Children[index];
 		}
 
 		public void InvalidateViews()
@@ -462,18 +375,8 @@ namespace Android.Widget
 			_dirty = false;
 			var old = Children.ToList();
 			RemoveAllViews();
-			for (int i = 0; _adapter != null && i < _adapter.Count; i++)
-			{
-				var row = _adapter.GetView(i, i < old.Count ? old[i] : null, this);
-				if (row.Parent != null)
-					((ViewGroup)row.Parent).RemoveView(row);
-				AddView(row);
-			}
-		}
-
-		internal void ClickRow(int position)
-		{
-			RaiseItemClick(position);
+			for (int i = 0; i < _adapter.Count; i++)
+				AddView(_adapter.GetView(i, i < old.Count ? old[i] : null, this));
 		}
 	}
 }

@@ -56,7 +56,7 @@ namespace MindaApi
 		{
 			lock (_lock)
 			{
-				return refreshToken != null && _refreshTokens.TryGetValue(refreshToken, out var user) ? user : null;
+				return _refreshTokens.TryGetValue(refreshToken, out var user) ? user : null;
 			}
 		}
 
@@ -67,7 +67,7 @@ namespace MindaApi
 		{
 			lock (_lock)
 			{
-				return accessToken != null && _accessTokens.TryGetValue(accessToken, out var issued) && issued.Expiry > DateTime.UtcNow ? issued.User : null;
+				return _accessTokens.TryGetValue(accessToken, out var issued) && issued.Expiry > DateTime.UtcNow ? issued.User : null;
 			}
 		}
 
@@ -128,8 +128,6 @@ namespace MindaApi
 
 		public string CustomerName { get; set; }
 
-		public string Location { get; set; }
-
 		public List<AnimalData> Animals { get; set; }
 	}
 
@@ -150,8 +148,6 @@ namespace MindaApi
 
 		public string Sex { get; set; }
 
-		public DateTime? DateOfBirth { get; set; }
-
 		public int? LastHeatDaysAgo { get; set; }
 
 		public int? LastMatingDaysAgo { get; set; }
@@ -166,7 +162,6 @@ namespace MindaApi
 				BirthId = new BirthIdDTO { Prefix = parts[0], Year = int.Parse(parts[1]), SequenceNumber = int.Parse(parts[2]) },
 				ManagementNumber = ManagementNumber,
 				Sex = Sex,
-				DateOfBirth = DateOfBirth,
 				LastHeatDate = DaysAgo(LastHeatDaysAgo),
 				LastMatingDate = DaysAgo(LastMatingDaysAgo),
 				HasContractMating = HasContractMating

@@ -43,21 +43,12 @@ namespace MindaApi
 
 			app.MapPost("/token", async (HttpRequest request) =>
 			{
+				// The password grant, or the refresh_token grant.
 				var form = await request.ReadFormAsync();
-				User user;
-				string refreshToken = null;
-				switch ((string)form["grant_type"])
-				{
-					case "password":
-						user = data.Users.FirstOrDefault(x => x.Username == form["username"] && x.Password == form["password"]);
-						break;
-					case "refresh_token":
-						refreshToken = form["refresh_token"];
-						user = data.UserOfRefreshToken(refreshToken);
-						break;
-					default:
-						return Json(new { error = "unsupported_grant_type" }, 400);
-				}
+				string refreshToken = form["refresh_token"];
+				var user = (string)form["grant_type"] == "password"
+					? data.Users.FirstOrDefault(x => x.Username == form["username"] && x.Password == form["password"])
+					: data.UserOfRefreshToken(refreshToken);
 				return user == null ? Json(new { error = "invalid_grant" }, 400) : Json(data.IssueToken(user, refreshToken));
 			});
 
@@ -85,7 +76,7 @@ namespace MindaApi
 				{
 					return Results.NotFound();
 				}
-				return Json(new { Animals = herd.Animals.Select(x => x.ToDTO()), herd.Location });
+				return Json(new { Animals = herd.Animals.Select(x => x.ToDTO()) });
 			});
 
 			services.MapGet("/ITOperations.EventProcessing/v0/pendingevents/{bp}", (HttpContext context, string bp) =>

@@ -62,10 +62,9 @@ namespace DORVIREN.MINDAMating.Core.Services
 			{
 				AnimalKey = x.AnimalKey,
 				AnimalGroupBPNumber = animalGroupBPNumber,
-				BirthId = x.BirthId != null ? x.BirthId.ToString() : null,
+				BirthId = x.BirthId.ToString(),
 				ManagementNumber = x.ManagementNumber,
-				IsMale = x.Sex != null && x.Sex.StartsWith("M", StringComparison.OrdinalIgnoreCase),
-				DateOfBirth = x.DateOfBirth,
+				IsMale = x.Sex == "M",
 				LastHeatDate = x.LastHeatDate,
 				LastMatingDate = x.LastMatingDate,
 				HasContractMating = x.HasContractMating

@@ -147,7 +147,7 @@ namespace Android.Device
 					{
 						if (words.Length < 3)
 							return argument + " is a list: tap " + argument + " N";
-						if (index < 0 || index >= list.ChildCount)
+						if (index < 0 || index >= Children(list).Count)
 							return argument + " has no row " + index;
 						list.ClickRow(index);
 						return null;
@@ -197,7 +197,7 @@ namespace Android.Device
 		{
 			if (!view.Enabled)
 				return name + " is disabled";
-			for (var target = view; target != null; target = target.Parent as View)
+			for (var target = view; target != null; target = target.Parent)
 			{
 				if (target.Clickable)
 				{
@@ -253,7 +253,7 @@ namespace Android.Device
 			var list = group as ListView;
 			if (list != null)
 				list.Layout();
-			return group.Children.ToList();
+			return group.Children;
 		}
 
 		#region The screen

@@ -19,8 +19,7 @@ namespace DORVIREN.MINDASuite.Core.Android.Services
 		{
 			get
 			{
-				var networkInfo = ((ConnectivityManager)_context.GetSystemService(Context.ConnectivityService)).ActiveNetworkInfo;
-				return networkInfo != null && networkInfo.IsConnected;
+				return ((ConnectivityManager)_context.GetSystemService(Context.ConnectivityService)).ActiveNetworkInfo.IsConnected;
 			}
 		}
 	}

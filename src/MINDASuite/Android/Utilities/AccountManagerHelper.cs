@@ -19,7 +19,7 @@ namespace DORVIREN.MINDASuite.Core.Android.Utilities
 	/// </summary>
 	public class AccountManagerHelper
 	{
-		public const string ACCOUNT_TYPE = "nz.co.minda";
+		private const string ACCOUNT_TYPE = "nz.co.minda";
 
 		private readonly string TAG = string.Format("{0} {1}", AppConstants.TAG, "AccountManagerHelper");
 		private readonly Context _context;
@@ -118,12 +118,9 @@ namespace DORVIREN.MINDASuite.Core.Android.Utilities
 				AccountManager.Get(_context).RemoveAccountExplicitly(account);
 			}
 
-			if (ResetActivity != null)
-			{
-				var intent = new Intent(activity, ResetActivity);
-				intent.AddFlags(ActivityFlags.ClearTop);
-				activity.StartActivity(intent);
-			}
+			var intent = new Intent(activity, ResetActivity);
+			intent.AddFlags(ActivityFlags.ClearTop);
+			activity.StartActivity(intent);
 		}
 
 		/// <summary>

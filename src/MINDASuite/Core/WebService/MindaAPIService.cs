@@ -22,9 +22,8 @@ namespace DORVIREN.MINDASuite.Core.WebService
 
 		public IEnumerable<Herd> GetHerds()
 		{
-			var accessToken = _mindaAuthorizationService.GetAccessToken();
-			var url = string.Format("{0}/Services/ITOperations.Mobile/v{1}/herds", AppConstants.MINDA_API_URL, "0");
-			return JsonConvert.DeserializeObject<List<Herd>>(_oAuth2Client.GetRequest(url, accessToken)) ?? new List<Herd>();
+			var url = AppConstants.MINDA_API_URL + "/Services/ITOperations.Mobile/v0/herds";
+			return JsonConvert.DeserializeObject<List<Herd>>(_oAuth2Client.GetRequest(url, _mindaAuthorizationService.GetAccessToken()));
 		}
 	}
 }
