@@ -9,30 +9,11 @@ namespace DORVIREN.MINDAMating.Android.Adapters
 	/// <summary>
 	/// The recently used bulls that match the birth ID typed so far, by birth ID.
 	/// </summary>
-	public class BullsListAdapter : BaseAdapter<Animal>
+	public class BullsListAdapter : RowAdapter<Animal>
 	{
-		private readonly Activity _context;
-		private readonly EnterBullBirthIDViewModel _viewModel;
-
 		public BullsListAdapter(Activity context, EnterBullBirthIDViewModel viewModel)
+			: base(context, () => viewModel.Bulls)
 		{
-			_context = context;
-			_viewModel = viewModel;
-		}
-
-		public override Animal this[int position]
-		{
-			get { return _viewModel.Bulls[position]; }
-		}
-
-		public override int Count
-		{
-			get { return _viewModel.Bulls.Count; }
-		}
-
-		public override long GetItemId(int position)
-		{
-			return position;
 		}
 
 		public override View GetView(int position, View convertView, ViewGroup parent)

@@ -9,30 +9,11 @@ namespace DORVIREN.MINDAMating.Android.Adapters
 	/// <summary>
 	/// The cows of one recent event, each with its warnings.
 	/// </summary>
-	public class ExpandedEventsListAdapter : BaseAdapter<AssociatedCow>
+	public class ExpandedEventsListAdapter : RowAdapter<AssociatedCow>
 	{
-		private readonly Activity _context;
-		private readonly RecentAnimalEventBatchViewModel _viewModel;
-
 		public ExpandedEventsListAdapter(Activity context, RecentAnimalEventBatchViewModel viewModel)
+			: base(context, () => viewModel.Cows)
 		{
-			_context = context;
-			_viewModel = viewModel;
-		}
-
-		public override AssociatedCow this[int position]
-		{
-			get { return _viewModel.Cows[position]; }
-		}
-
-		public override int Count
-		{
-			get { return _viewModel.Cows.Count; }
-		}
-
-		public override long GetItemId(int position)
-		{
-			return position;
 		}
 
 		public override View GetView(int position, View convertView, ViewGroup parent)

@@ -10,30 +10,14 @@ namespace DORVIREN.MINDAMating.Android.Adapters
 	/// The recently used semen batches offered on the bull code screen, each with a button that
 	/// forgets it.
 	/// </summary>
-	public class FavouriteBatchesListAdapter : BaseAdapter<SemenBatch>
+	public class FavouriteBatchesListAdapter : RowAdapter<SemenBatch>
 	{
-		private readonly Activity _context;
 		private readonly EnterBullCodeViewModel _viewModel;
 
 		public FavouriteBatchesListAdapter(Activity context, EnterBullCodeViewModel viewModel)
+			: base(context, () => viewModel.FavouriteBatches)
 		{
-			_context = context;
 			_viewModel = viewModel;
-		}
-
-		public override SemenBatch this[int position]
-		{
-			get { return _viewModel.FavouriteBatches[position]; }
-		}
-
-		public override int Count
-		{
-			get { return _viewModel.FavouriteBatches.Count; }
-		}
-
-		public override long GetItemId(int position)
-		{
-			return position;
 		}
 
 		/// <summary>

@@ -9,30 +9,16 @@ namespace DORVIREN.MINDAMating.Android.Adapters
 	/// The cows added to the current event, newest first, each with its warnings, its lookup icon
 	/// and a button that takes it off the event.
 	/// </summary>
-	public class FindAnimalListAdapter : BaseAdapter<AssociatedCow>
+	public class FindAnimalListAdapter : RowAdapter<AssociatedCow>
 	{
-		private readonly FindAnimalActivity _context;
+		private readonly FindAnimalActivity _activity;
 		private readonly FindAnimalViewModel _viewModel;
 
 		public FindAnimalListAdapter(FindAnimalActivity context, FindAnimalViewModel viewModel)
+			: base(context, () => viewModel.Event.AssociatedCows)
 		{
-			_context = context;
+			_activity = context;
 			_viewModel = viewModel;
-		}
-
-		public override AssociatedCow this[int position]
-		{
-			get { return _viewModel.Event.AssociatedCows[position]; }
-		}
-
-		public override int Count
-		{
-			get { return _viewModel.Event.AssociatedCows.Count; }
-		}
-
-		public override long GetItemId(int position)
-		{
-			return position;
 		}
 
 		/// <summary>
@@ -48,7 +34,7 @@ namespace DORVIREN.MINDAMating.Android.Adapters
 			warning.Text = cow.Warnings;
 			warning.Visibility = string.IsNullOrEmpty(cow.Warnings) ? ViewStates.Gone : ViewStates.Visible;
 
-			view.FindViewById<View>(Resource.Id.LookupIcon).Click += (sender, e) => _context.StartLookup(cow);
+			view.FindViewById<View>(Resource.Id.LookupIcon).Click += (sender, e) => _activity.StartLookup(cow);
 			view.FindViewById<View>(Resource.Id.Remove).Click += (sender, e) =>
 			{
 				_viewModel.DeleteAssociatedCow(cow);

@@ -10,37 +10,19 @@ namespace DORVIREN.MINDAMating.Android.Adapters
 	/// The herds of the sliding menu: each with its name and count of unsent events, the current
 	/// herd marked, and a herd no longer served drawn disabled.
 	/// </summary>
-	public class MenuHerdListAdapter : BaseAdapter<MenuHerd>
+	public class MenuHerdListAdapter : RowAdapter<MenuHerd>
 	{
-		private readonly Activity _context;
-		private readonly List<MenuHerd> _herds;
 		private readonly string _selectedHerdBPNumber;
 
 		public MenuHerdListAdapter(Activity context, List<MenuHerd> herds, string selectedHerdBPNumber)
+			: base(context, () => herds)
 		{
-			_context = context;
-			_herds = herds;
 			_selectedHerdBPNumber = selectedHerdBPNumber;
-		}
-
-		public override MenuHerd this[int position]
-		{
-			get { return _herds[position]; }
-		}
-
-		public override int Count
-		{
-			get { return _herds.Count; }
-		}
-
-		public override long GetItemId(int position)
-		{
-			return position;
 		}
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			var herd = _herds[position];
+			var herd = this[position];
 			var view = convertView ?? _context.LayoutInflater.Inflate(Resource.Layout.MenuHerdItem, null);
 			var name = view.FindViewById<TextView>(Resource.Id.HerdName);
 			name.Text = herd.DisplayName;

@@ -12,14 +12,17 @@ namespace DORVIREN.MINDAMating.Android.Adapters
 	/// The recent events of the home screen, one row each, day after day; the first event of a day
 	/// carries the day's header.
 	/// </summary>
-	public class RecentEventsAdapter : BaseAdapter<RecentAnimalEventBatchViewModel>
+	public class RecentEventsAdapter : RowAdapter<RecentAnimalEventBatchViewModel>
 	{
-		private readonly Activity _context;
-
 		public RecentEventsAdapter(Activity context, List<RecentAnimalEventDateGroupModel> dateGroups)
+			: this(context, dateGroups.SelectMany(x => x.Batches).ToList())
 		{
-			_context = context;
-			Events = dateGroups.SelectMany(x => x.Batches).ToList();
+		}
+
+		private RecentEventsAdapter(Activity context, List<RecentAnimalEventBatchViewModel> events)
+			: base(context, () => events)
+		{
+			Events = events;
 		}
 
 		/// <summary>
@@ -27,27 +30,12 @@ namespace DORVIREN.MINDAMating.Android.Adapters
 		/// </summary>
 		public List<RecentAnimalEventBatchViewModel> Events { get; private set; }
 
-		public override RecentAnimalEventBatchViewModel this[int position]
-		{
-			get { return Events[position]; }
-		}
-
-		public override int Count
-		{
-			get { return Events.Count; }
-		}
-
-		public override long GetItemId(int position)
-		{
-			return position;
-		}
-
 		/// <summary>
 		/// Draws into convertView when one is given, so a row can be redrawn in place.
 		/// </summary>
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			var item = Events[position];
+			var item = this[position];
 			var view = convertView ?? _context.LayoutInflater.Inflate(Resource.Layout.RecentEventItem, null);
 			var header = view.FindViewById<TextView>(Resource.Id.DateHeader);
 			header.Text = item.EventDateDisplay;
