@@ -19,7 +19,7 @@ namespace DORVIREN.MINDAMating.Tests
 		private readonly string _folder = Directory.CreateTempSubdirectory().FullName;
 		public readonly SQLiteConnection Connection;
 		public readonly QueryService Query;
-		public readonly MatingApplicationSettings Settings = new MatingApplicationSettings(new MemorySettings(), new NoAnalytics());
+		public readonly MatingApplicationSettings Settings = new MatingApplicationSettings(new MemorySettingsService(), new NoAnalytics());
 		public readonly ApplicationState State;
 		public readonly Herd Herd = new Herd { AnimalGroupBPNumber = "BP1", Name = "BCD", CustomerName = "Smith" };
 
@@ -61,19 +61,6 @@ namespace DORVIREN.MINDAMating.Tests
 		{
 			Connection.Dispose();
 			Directory.Delete(_folder, true);
-		}
-
-		private class MemorySettings : ISettingsService
-		{
-			private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
-
-			public bool GetBoolean(string key, bool defaultValue) { return _values.TryGetValue(key, out object value) ? (bool)value : defaultValue; }
-
-			public void SetBoolean(string key, bool value) { _values[key] = value; }
-
-			public string GetString(string key, string defaultValue) { return _values.TryGetValue(key, out object value) ? (string)value : defaultValue; }
-
-			public void SetString(string key, string value) { _values[key] = value; }
 		}
 
 		public class NoAnalytics : IAnalyticsService
