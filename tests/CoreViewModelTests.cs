@@ -57,13 +57,18 @@ namespace DORVIREN.MINDAMating.Tests
 		private static DateTime? DaysAgo(int? days) { return days == null ? null : DateTime.Today.AddDays(-days.Value); }
 
 		[Fact]
-		public void AnimalWarningsTakeALaterMatingRecordedOnTheDevice()
+		public void AnimalWarningsTakeALaterOrTheOnlyEventRecordedOnTheDevice()
 		{
 			_db.Connection.Insert(new Animal { AnimalKey = 1, AnimalGroupBPNumber = "BP1", LastMatingDate = DateTime.Today.AddDays(-30) });
+			_db.Connection.Insert(new Animal { AnimalKey = 2, AnimalGroupBPNumber = "BP1" });
 			_db.AddEvent(EventType.NaturalMating, DateTime.Today.AddDays(-3), EventStatus.Complete, 1);
-			_db.State.CurrentEvent = new AnimalEvent { EventType = EventType.DIYMating };
+			_db.AddEvent(EventType.Heat, DateTime.Today, EventStatus.Uploaded, 2);
+			FindAnimalViewModel findAnimal = new FindAnimalViewModel(_db.Query, _db.State, new CoreTestDatabase.NoAnalytics(), _db.Settings);
 
-			Assert.Equal("Mated 3 days ago", new FindAnimalViewModel(_db.Query, _db.State, new CoreTestDatabase.NoAnalytics(), _db.Settings).GetAnimalWarnings(1));
+			_db.State.CurrentEvent = new AnimalEvent { EventType = EventType.DIYMating };
+			Assert.Equal("Mated 3 days ago", findAnimal.GetAnimalWarnings(1));
+			_db.State.CurrentEvent = new AnimalEvent { EventType = EventType.Heat };
+			Assert.Equal("Heat today", findAnimal.GetAnimalWarnings(2));
 		}
 
 		[Fact]

@@ -231,16 +231,16 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
             // Locally recorded events that are newer than the animal's stored dates take
             // precedence, so warnings reflect entries still on the device. The stored dates are
             // overwritten on the returned animal object.
-            if (heatEvent != null && animal.LastHeatDate < heatEvent.EventDate) {
+            if (heatEvent != null && (animal.LastHeatDate ?? DateTime.MinValue) < heatEvent.EventDate) {
                 animal.LastHeatDate = heatEvent.EventDate;
             }
 
-            if (diyMatingEvent != null && animal.LastMatingDate < diyMatingEvent.EventDate) {
+            if (diyMatingEvent != null && (animal.LastMatingDate ?? DateTime.MinValue) < diyMatingEvent.EventDate) {
                 animal.LastMatingDate = diyMatingEvent.EventDate;
             }
 
             // Uses the later of the DIY and natural mating dates.
-            if (naturalMatingEvent != null && animal.LastMatingDate < naturalMatingEvent.EventDate) {
+            if (naturalMatingEvent != null && (animal.LastMatingDate ?? DateTime.MinValue) < naturalMatingEvent.EventDate) {
                 animal.LastMatingDate = naturalMatingEvent.EventDate;
             }
 
