@@ -103,12 +103,12 @@ namespace DORVIREN.MINDAMating.Android
 		}
 
 		protected void RegisterServiceEvents(){
-			MatingApplication.RefreshService.RefreshStart += () => {
+			MatingApplication.RefreshService.RefreshStart += _refreshStart = () => {
 				RunOnUiThread(() => {
 					AnimateSync();
 				});
 			};
-			MatingApplication.RefreshService.RefreshFail += (s) => {
+			MatingApplication.RefreshService.RefreshFail += _refreshFail = (s) => {
 				RunOnUiThread(() => {
 					// Dialogs appear only for a sync the user started. A refresh failure while
 					// connected is a web service error. A suspension while offline is a connection
@@ -120,13 +120,13 @@ namespace DORVIREN.MINDAMating.Android
 				});
 
 			};
-			MatingApplication.RefreshService.RefreshSuccess += () => {
+			MatingApplication.RefreshService.RefreshSuccess += _refreshSuccess = () => {
 				RunOnUiThread(() => {
 					FinishSync();
 					BindBanner();
 				});
 			};
-			MatingApplication.RefreshService.Suspended += () => {
+			MatingApplication.RefreshService.Suspended += _suspended = () => {
 				RunOnUiThread(() => {
 					if(_manualSync && !MatingApplication.IsConnected){
 						SyncFailNoInternetConnectionDialog.Show();
@@ -137,14 +137,14 @@ namespace DORVIREN.MINDAMating.Android
 
 			// BindRow and AnimateSync do their own UI work through RunOnUiThread, so this handler
 			// does not marshal.
-			MatingApplication.UploadService.UploadStart += (DORVIREN.MINDAMating.Core.Domain.Model.AnimalEvent animalEvent) => {
+			MatingApplication.UploadService.UploadStart += _uploadStart = (DORVIREN.MINDAMating.Core.Domain.Model.AnimalEvent animalEvent) => {
 				LogHelper.Info(TAG, "UploadStart triggered, binding list adaptor");
 				BindRow(animalEvent);
 				AnimateSync();
 			};
 			// Bind and FinishSync run even when nothing was uploaded, so the sync button is always
 			// released.
-			MatingApplication.UploadService.UploadsCompleted += (int numberUploaded) => {
+			MatingApplication.UploadService.UploadsCompleted += _uploadsCompleted = (int numberUploaded) => {
 				if(numberUploaded > 0){
 					string summary;
 					// One event gives "1 event uploaded". Three give "3 events uploaded".
@@ -174,11 +174,11 @@ namespace DORVIREN.MINDAMating.Android
 				Bind();
 				FinishSync();
 			};
-			MatingApplication.UploadService.UploadSuccess += (DORVIREN.MINDAMating.Core.Domain.Model.AnimalEvent ae)  => {
+			MatingApplication.UploadService.UploadSuccess += _uploadSuccess = (DORVIREN.MINDAMating.Core.Domain.Model.AnimalEvent ae)  => {
 				LogHelper.Info(TAG, "UploadSuccess triggered, binding list adaptor");
 				BindRow(ae);
 			};
-			MatingApplication.UploadService.UploadFail += (DORVIREN.MINDAMating.Core.Domain.Model.AnimalEvent ae, string m) => {
+			MatingApplication.UploadService.UploadFail += _uploadFail = (DORVIREN.MINDAMating.Core.Domain.Model.AnimalEvent ae, string m) => {
 				LogHelper.Info(TAG, "UploadFail triggered, binding list adaptor");
 				BindRow(ae);
 			};
@@ -191,6 +191,14 @@ namespace DORVIREN.MINDAMating.Android
 			
 			ViewModel.AnimalsLoadComplete -= _animalsLoadedEventHandler;
 			AccountManagerHelper.SignInCompleted -= _signInEventHandler;
+			MatingApplication.RefreshService.RefreshStart -= _refreshStart;
+			MatingApplication.RefreshService.RefreshFail -= _refreshFail;
+			MatingApplication.RefreshService.RefreshSuccess -= _refreshSuccess;
+			MatingApplication.RefreshService.Suspended -= _suspended;
+			MatingApplication.UploadService.UploadStart -= _uploadStart;
+			MatingApplication.UploadService.UploadsCompleted -= _uploadsCompleted;
+			MatingApplication.UploadService.UploadSuccess -= _uploadSuccess;
+			MatingApplication.UploadService.UploadFail -= _uploadFail;
 			MatingApplication.SuspendServices();
 		}
 
@@ -260,6 +268,11 @@ namespace DORVIREN.MINDAMating.Android
 
 		private EventHandler<AnimalsLoadedEventArgs> _animalsLoadedEventHandler;
 		private EventHandler<SignInCompletedEventArgs> _signInEventHandler;
+		private Action _refreshStart, _refreshSuccess, _suspended;
+		private Action<string> _refreshFail;
+		private Action<AnimalEvent> _uploadStart, _uploadSuccess;
+		private Action<AnimalEvent, string> _uploadFail;
+		private Action<int> _uploadsCompleted;
 
 		private bool _manualSync;
 
@@ -495,21 +508,21 @@ namespace DORVIREN.MINDAMating.Android
 
 		/// <summary>
 		/// Updates one row in place: the new status and cows are copied into the adapter item, and
-		/// the row is redrawn into its existing view. An event not in the adapter only refreshes
-		/// the message.
+		/// the row is redrawn into its existing view. An event not in the adapter, or no adapter yet,
+		/// only refreshes the message.
 		/// </summary>
 		private void BindRow(AnimalEvent animalEvent){
 			ViewModel.LoadRecentMatingEvents();
 			var adapter = ((ListView)FindViewById<ListView> (Resource.Id.listview_recent_events)).Adapter as RecentEventsAdapter;
 			RunOnUiThread (() => {
-				var recentItem = adapter.Events.FirstOrDefault (x => x.Event.Id == animalEvent.Id);
+				var recentItem = adapter == null ? null : adapter.Events.FirstOrDefault (x => x.Event.Id == animalEvent.Id);
 				if(recentItem != null){
 					var pos = adapter.Events.IndexOf(recentItem);
 					recentItem.Event.Status = animalEvent.Status;
 					recentItem.Event.AssociatedCows = animalEvent.AssociatedCows;
 
 					var recentListView = FindViewById<ListView>(Resource.Id.listview_recent_events);
-					var view = recentListView.GetChildAt (pos);
+					var view = recentListView.GetChildAt (pos - recentListView.FirstVisiblePosition);
 					adapter.GetView(pos, view, recentListView);
 				}
 				FindViewById<TextView>(Resource.Id.recent_events_message).Text = ViewModel.UnsentEventsMessage;

@@ -352,6 +352,14 @@ namespace Android.Widget
 		public ChoiceMode ChoiceMode { get; set; }
 
 		/// <summary>
+		/// All rows are on screen, the first at the top.
+		/// </summary>
+		public int FirstVisiblePosition
+		{
+			get { return 0; }
+		}
+
+		/// <summary>
 		/// The view of row index.
 		/// </summary>
 		public View GetChildAt(int index)
