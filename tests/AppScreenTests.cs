@@ -45,10 +45,13 @@ namespace DORVIREN.MINDAMating.Tests
 				string screen = device.Do("dialog positive", "del registration_number_edittext", "del registration_number_edittext",
 					"del registration_number_edittext", "type registration_number_edittext 102", "tap add_another");
 				Assert.Contains("[0] CowNumber TextView \"102\" | Warning TextView \"Heat 5 days ago\"", screen);
+				Assert.DoesNotContain("radioGroup", device.Do("tap added_cow_list 0"));
 				Assert.Contains("dialog \"Invalid Animal\"", device.Do("type registration_number_edittext 102", "tap add_another"));
 
 				screen = device.Do("dialog positive", "tap toggle_birth_id_view_radio_button", "type birth_id_year_edittext 19",
-					"type birth_id_cow_ulin_edittext 8", "tap next_button");
+					"del birth_id_cow_ulin_edittext");
+				Assert.Contains("birth_id_year_edittext EditText \"19\"", screen);
+				screen = device.Do("type birth_id_cow_ulin_edittext 8", "tap next_button");
 				Assert.Contains("== AnimalEventSummaryActivity", screen);
 				Assert.Contains("cowText TextView \"2 Cows\"", screen);
 				Assert.Contains("warningsText TextView \"Heat contains short return & contract cows\"", screen);
@@ -93,9 +96,12 @@ namespace DORVIREN.MINDAMating.Tests
 				Assert.DoesNotContain("BCDF-17-40", screen);
 				Assert.Contains("dialog \"Female Animal\"", device.Do("type editTextSecondEntId 7", "tap btnNext"));
 
-				screen = device.Do("dialog positive", "del editTextSecondEntId", "tap listFavouriteSemenBatch 0",
-					"type registration_number_edittext 107", "tap next_button");
+				Assert.Contains("editTextThirdEntId EditText \"19\"", device.Do("dialog positive", "del editTextSecondEntId", "del editTextSecondEntId"));
+				screen = device.Do("tap listFavouriteSemenBatch 0", "type registration_number_edittext 107", "tap next_button");
 				Assert.Contains("bullBirthIdText TextView \"BCDF-19-41\"", screen);
+				Assert.Contains("dialog \"Invalid Birth ID\"", device.Do("tap bullBirthIdText", "type editTextThirdEntId 1", "tap btnNext"));
+				Assert.Contains("bullBirthIdText TextView \"Tap to record bull\"", device.Do("dialog negative"));
+				device.Do("tap bullBirthIdText", "tap listFavouriteSemenBatch 1");
 				Assert.Contains("EventType TextView \"Natural\" | BullName TextView \"Bull BCDF-19-41\"", device.Do("tap doneButton"));
 			}
 		}

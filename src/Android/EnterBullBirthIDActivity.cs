@@ -179,7 +179,7 @@ namespace DORVIREN.MINDAMating.Android
 
                 // Second Delete with the caret at the start of an empty-at-front year field:
                 // remove the last participant code character and jump back into that field.
-                if (e.KeyCode == Keycode.Del && FindViewById<EditText>(Resource.Id.editTextThirdEntId).SelectionStart == 0 && fieldClear == true)
+                if (e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down && FindViewById<EditText>(Resource.Id.editTextThirdEntId).SelectionStart == 0 && fieldClear == true)
                 {
                     EditText editText = FindViewById<EditText>(Resource.Id.editTextFirstEntId);
                     if (editText.Text.Length > 0)
@@ -188,7 +188,7 @@ namespace DORVIREN.MINDAMating.Android
                     editText.RequestFocus();
                     editText.SetSelection(editText.Text.Length);
                 }
-                else if (e.KeyCode == Keycode.Del && FindViewById<EditText>(Resource.Id.editTextThirdEntId).SelectionStart == 0)
+                else if (e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down && FindViewById<EditText>(Resource.Id.editTextThirdEntId).SelectionStart == 0)
                 {
                     fieldClear = true;
                     return;
@@ -196,7 +196,7 @@ namespace DORVIREN.MINDAMating.Android
             };
             FindViewById<EditText>(Resource.Id.editTextSecondEntId).KeyPress += (sender, e) =>
             {
-                if (e.KeyCode == Keycode.Del && FindViewById<EditText>(Resource.Id.editTextSecondEntId).SelectionStart == 0 && fieldClear == true)
+                if (e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down && FindViewById<EditText>(Resource.Id.editTextSecondEntId).SelectionStart == 0 && fieldClear == true)
                 {
                     EditText editText = FindViewById<EditText>(Resource.Id.editTextThirdEntId);
                     if (editText.Text.Length > 0)
@@ -205,7 +205,7 @@ namespace DORVIREN.MINDAMating.Android
                     editText.RequestFocus();
                     editText.SetSelection(editText.Text.Length);
                 }
-                else if (e.KeyCode == Keycode.Del && FindViewById<EditText>(Resource.Id.editTextSecondEntId).SelectionStart == 0)
+                else if (e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down && FindViewById<EditText>(Resource.Id.editTextSecondEntId).SelectionStart == 0)
                 {
                     fieldClear = true;
                 }
@@ -429,10 +429,10 @@ namespace DORVIREN.MINDAMating.Android
         #region Dialog Conttent Properties
 
         /// <summary>
-        /// Each read builds a new dialog. The second handler lets the user save and continue
-        /// despite an invalid birth ID.
+        /// Each read builds a new dialog. The second handler skips the ID: the event is saved and
+        /// continues without a bull, as an empty entry does.
         /// </summary>
-        public AlertDialog InvalidBirthIdDialog { get { return DORVIREN.MINDASuite.Core.Android.DialogContentHelper.GetBuilder(ViewModel.InvalidBirthIdDialog, this, (s, e) => { }, (s, e) => { this.SaveAndNext(); }).Create(); } }
+        public AlertDialog InvalidBirthIdDialog { get { return DORVIREN.MINDASuite.Core.Android.DialogContentHelper.GetBuilder(ViewModel.InvalidBirthIdDialog, this, (s, e) => { }, (s, e) => { ViewModel.BirthID = null; ViewModel.BullAnimalKey = null; this.SaveAndNext(); }).Create(); } }
 
         /// <summary>
         /// Only an acknowledge action: a bull that cannot be found cannot be saved from here.

@@ -180,11 +180,10 @@ namespace DORVIREN.MINDAMating.Android
                     // ie. second textbox is only being used to progress to the DEL and then control is passed back to the first 
                     // textbox
                     e.Handled = false;
-                    // A Del with the caret at position 0 is seen twice before it acts: the first
-                    // sets fieldClear, the second trims the last character of the participant code
-                    // box and moves focus back there. The Del sent when this box empties itself
-                    // arms the flag, so the next Del jumps back.
-                    if (e.KeyCode == Keycode.Del && FindViewById<EditText>(Resource.Id.birth_id_year_edittext).SelectionStart == 0 && fieldClear)
+                    // A Del with the caret at position 0 acts on the second press (its key-down):
+                    // the first sets fieldClear, the second trims the last character of the
+                    // participant code box and moves focus back there.
+                    if (e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down && FindViewById<EditText>(Resource.Id.birth_id_year_edittext).SelectionStart == 0 && fieldClear)
                     {
                         EditText txt = FindViewById<EditText>(Resource.Id.birth_id_cow_number_edittext);
                         if (txt.Text.Length > 0)
@@ -195,7 +194,7 @@ namespace DORVIREN.MINDAMating.Android
                         txt.RequestFocus();
                         txt.SetSelection(txt.Text.Length);
                     }
-                    else if (e.KeyCode == Keycode.Del && FindViewById<EditText>(Resource.Id.birth_id_year_edittext).SelectionStart == 0)
+                    else if (e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down && FindViewById<EditText>(Resource.Id.birth_id_year_edittext).SelectionStart == 0)
                     {
                         fieldClear = true;
                     }
@@ -207,7 +206,7 @@ namespace DORVIREN.MINDAMating.Android
                     // Same two-press rule as the year box, but stepping back into the year box;
                     // fieldClear is shared, so a pending press in one box is consumed by a Del at
                     // position 0 in the other.
-                    if (e.KeyCode == Keycode.Del && FindViewById<EditText>(Resource.Id.birth_id_cow_ulin_edittext).SelectionStart == 0 && fieldClear)
+                    if (e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down && FindViewById<EditText>(Resource.Id.birth_id_cow_ulin_edittext).SelectionStart == 0 && fieldClear)
                     {
                         EditText txt = FindViewById<EditText>(Resource.Id.birth_id_year_edittext);
                         if (txt.Text.Length > 0)
@@ -218,7 +217,7 @@ namespace DORVIREN.MINDAMating.Android
                         txt.RequestFocus();
                         txt.SetSelection(txt.Text.Length);
                     }
-                    else if (e.KeyCode == Keycode.Del && FindViewById<EditText>(Resource.Id.birth_id_cow_ulin_edittext).SelectionStart == 0)
+                    else if (e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down && FindViewById<EditText>(Resource.Id.birth_id_cow_ulin_edittext).SelectionStart == 0)
                     {
                         fieldClear = true;
                     }
@@ -352,8 +351,8 @@ namespace DORVIREN.MINDAMating.Android
         public void HideKeyboard(View pView)
         {
             InputMethodManager keyboardService = GetSystemService(Context.InputMethodService) as InputMethodManager;
-            // NotAlways hides the keyboard unless it was opened explicitly by the user.
-            keyboardService.HideSoftInputFromWindow(pView.WindowToken, HideSoftInputFlags.NotAlways);
+            // None hides the keyboard however it was shown, Forced included.
+            keyboardService.HideSoftInputFromWindow(pView.WindowToken, HideSoftInputFlags.None);
         }
 
         private void Next()

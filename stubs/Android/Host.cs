@@ -36,6 +36,7 @@ namespace Android.App
 		internal static Assembly AppAssembly { get; private set; }
 		internal static volatile bool Connected = true;
 		internal static bool KeyboardShown { get; private set; }
+		internal static bool KeyboardForced { get; private set; }
 
 		/// <summary>
 		/// Work posted to the UI thread and not finished yet.
@@ -320,10 +321,12 @@ namespace Android.App
 		}
 
 		/// <summary>
-		/// Shows or hides the soft keyboard; the top activity's window lays out again.
+		/// Shows or hides the soft keyboard; the top activity's window lays out again. A keyboard
+		/// shown forced stays forced until it is hidden.
 		/// </summary>
-		internal static void SetKeyboard(bool shown)
+		internal static void SetKeyboard(bool shown, bool forced = false)
 		{
+			KeyboardForced = shown && (forced || KeyboardForced);
 			if (KeyboardShown == shown)
 				return;
 			KeyboardShown = shown;

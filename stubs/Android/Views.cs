@@ -204,7 +204,7 @@ namespace Android.Views
 			var handler = KeyPress;
 			if (handler != null)
 			{
-				var args = new KeyEventArgs(true, e.KeyCode);
+				var args = new KeyEventArgs(true, e.KeyCode, e);
 				handler(this, args);
 				if (args.Handled)
 					return;
@@ -218,15 +218,18 @@ namespace Android.Views
 
 		public class KeyEventArgs : EventArgs
 		{
-			public KeyEventArgs(bool handled, Keycode keyCode)
+			public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e)
 			{
 				Handled = handled;
 				KeyCode = keyCode;
+				Event = e;
 			}
 
 			public bool Handled { get; set; }
 
 			public Keycode KeyCode { get; private set; }
+
+			public KeyEvent Event { get; private set; }
 		}
 	}
 
@@ -424,12 +427,16 @@ namespace Android.Views.InputMethods
 	{
 		public void ShowSoftInput(View view, ShowFlags flags)
 		{
-			DeviceHost.SetKeyboard(true);
+			DeviceHost.SetKeyboard(true, (flags & ShowFlags.Forced) != 0);
 		}
 
+		/// <summary>
+		/// NotAlways leaves a keyboard that was shown with Forced.
+		/// </summary>
 		public void HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags)
 		{
-			DeviceHost.SetKeyboard(false);
+			if ((flags & HideSoftInputFlags.NotAlways) == 0 || !DeviceHost.KeyboardForced)
+				DeviceHost.SetKeyboard(false);
 		}
 	}
 }
