@@ -47,6 +47,7 @@ namespace DORVIREN.MINDAMating.Tests
 				Assert.Contains("[0] CowNumber TextView \"102\" | Warning TextView \"Heat 5 days ago\"", screen);
 				Assert.DoesNotContain("radioGroup", device.Do("tap added_cow_list 0"));
 				Assert.Contains("dialog \"Invalid Animal\"", device.Do("type registration_number_edittext 102", "tap add_another"));
+				Assert.Contains("dialog \"Tag Number Not Found\"", device.Do("dialog positive", "type registration_number_edittext 99999999", "tap add_another"));
 
 				screen = device.Do("dialog positive", "tap toggle_birth_id_view_radio_button", "type birth_id_year_edittext 19",
 					"del birth_id_cow_ulin_edittext");

@@ -33,6 +33,21 @@ namespace DORVIREN.MINDAMating.Tests
 			summary.CompleteEvent();
 			Assert.Equal(EventStatus.Complete, _db.Query.GetEvent(diy.Id).Status);
 			Assert.Equal(123456, _db.Query.GetSemenBatch("A123").BullCode);
+
+			AnimalEvent noBullCode = _db.AddEvent(EventType.DIYMating, DateTime.Today, EventStatus.Partial, 4);
+			noBullCode.SemenBatchCode = "B123";
+			_db.State.CurrentEvent = noBullCode;
+			summary.CompleteEvent();
+			Assert.Equal(EventStatus.Complete, _db.Query.GetEvent(noBullCode.Id).Status);
+			Assert.Null(_db.Query.GetSemenBatch("B123"));
+
+			_db.AddAnimal(9, "BCD-18-9", true);
+			AnimalEvent natural = _db.AddEvent(EventType.NaturalMating, DateTime.Today, EventStatus.Partial, 5);
+			natural.BullAnimalKey = 9;
+			_db.State.CurrentEvent = natural;
+			summary.CompleteEvent();
+			summary.CloneEvent();
+			Assert.Equal(9, _db.Query.GetEvent(_db.State.CurrentEvent.Id).BullAnimalKey);
 		}
 
 		[Theory]
@@ -102,6 +117,16 @@ namespace DORVIREN.MINDAMating.Tests
 			bull.FilterBulls();
 			Assert.Equal(new[] { 4 }, bull.Bulls.Select(x => x.AnimalKey));
 			Assert.False(bull.IsBirthIDParticipantCodeValid);
+		}
+
+		[Fact]
+		public void BullCodeStepStartsWithoutAnEventToRestore()
+		{
+			_db.State.CurrentEvent = null;
+			EnterBullCodeViewModel bullCode = new EnterBullCodeViewModel(_db.State, _db.Query);
+
+			bullCode.Initialise();
+			Assert.Empty(bullCode.FavouriteBatches);
 		}
 
 		[Fact]

@@ -128,6 +128,9 @@ namespace MindaApi
 
 		public string CustomerName { get; set; }
 
+		/// <summary>
+		/// None for a herd that the file gives no animal list; it is served without one.
+		/// </summary>
 		public List<AnimalData> Animals { get; set; }
 	}
 

@@ -76,7 +76,7 @@ namespace MindaApi
 				{
 					return Results.NotFound();
 				}
-				return Json(new { Animals = herd.Animals.Select(x => x.ToDTO()) });
+				return Json(new { Animals = herd.Animals?.Select(x => x.ToDTO()) });
 			});
 
 			services.MapGet("/ITOperations.EventProcessing/v0/pendingevents/{bp}", (HttpContext context, string bp) =>

@@ -228,9 +228,8 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 			}
 
             //if the event has a batch code/bull code
-			if(Event.EventType == default(EventType) && !String.IsNullOrEmpty(Event.SemenBatchCode))
+			if(Event.EventType == default(EventType) && !String.IsNullOrEmpty(Event.SemenBatchCode) && Event.BullCode != null)
             {
-                // BullCode.Value throws if a batch code was recorded without a bull code.
                 _queryService.UpdateSemenBatch(new SemenBatch { BatchCode = Event.SemenBatchCode, BullCode = Event.BullCode.Value } );
             }
 
@@ -264,6 +263,7 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 			clone.HerdName = Event.HerdName;
 			clone.HerdCustomerName = Event.HerdCustomerName;
 			clone.BullDisplayId = Event.BullDisplayId;
+			clone.BullAnimalKey = Event.BullAnimalKey;
 			clone.AssociatedCows = new System.Collections.Generic.List<AssociatedCow>();
 
             _queryService.UpdateEvent(clone);

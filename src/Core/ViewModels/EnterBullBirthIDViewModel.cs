@@ -93,7 +93,7 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 
 				if(!String.IsNullOrEmpty(BirthIDParticipantCode))
 				{
-					idFilter = "^" + BirthIDParticipantCode;
+					idFilter = "^" + System.Text.RegularExpressions.Regex.Escape(BirthIDParticipantCode);
 					// The prefix is padded to 3 to 4 characters. For example, "AB" adds 1 to 2
 					// more letters.
 					if(BirthIDParticipantCode.Length < 4)
@@ -102,7 +102,7 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 					}
 				}
 
-				idFilter += "-" + BirthIDYear;
+				idFilter += "-" + System.Text.RegularExpressions.Regex.Escape(BirthIDYear ?? string.Empty);
 
 				// A two-digit year is left as typed; an empty or one-digit year is padded to two
 				// digits.
@@ -115,7 +115,7 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 					idFilter += "[0-9]";
 				}
 
-				idFilter += "-" + BirthIDSequenceNumber;
+				idFilter += "-" + System.Text.RegularExpressions.Regex.Escape(BirthIDSequenceNumber ?? string.Empty);
 
 				// An empty sequence must begin with 1 to 9, while a partial one is padded to up to
 				// 4 digits. For example, "12" allows 0 to 2 more digits.
@@ -151,8 +151,7 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 
 		public void FilterBulls()
 		{
-			// The filter is built from user-typed parts without escaping, so regex characters in
-			// those parts change the pattern or make this constructor throw.
+			// The typed parts are escaped in BirthIDFilter, so they are matched as plain text.
 			var pattern = new System.Text.RegularExpressions.Regex(BirthIDFilter);
 			
 			Bulls.Clear();

@@ -59,8 +59,8 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 
 			var batches = _queryService.GetSemenBatches();
 
-			// With no product, FavouriteBatches keeps its previous list.
-			if(Event.Product != null)
+			// With no event or no product, FavouriteBatches keeps its previous list.
+			if(Event != null && Event.Product != null)
 			{
 				switch(Event.Product.Value)
 				{

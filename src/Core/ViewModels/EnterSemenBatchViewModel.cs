@@ -78,9 +78,8 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 
         public bool NoInvalidCharacters
         {
-            // The character class A-z also spans the few punctuation characters between 'Z' and
-            // 'a'. A null SemenBatchCode makes Regex.IsMatch throw on the checked products.
-            get { return (Event.Product == Product.Nominated || Event.Product == Product.NonDORVIREN) || Regex.IsMatch(SemenBatchCode, "^[A-z]{1,2}\\d*$"); }
+            // A null SemenBatchCode makes Regex.IsMatch throw on the checked products.
+            get { return (Event.Product == Product.Nominated || Event.Product == Product.NonDORVIREN) || Regex.IsMatch(SemenBatchCode, "^[A-Za-z]{1,2}\\d*$"); }
         }
 
         public string FormatHelperText

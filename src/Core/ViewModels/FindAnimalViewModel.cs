@@ -157,9 +157,9 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
             if (FindByBirthId) {
                 AnimalKey = _queryService.GetAnimalKey(CurrentHerd.AnimalGroupBPNumber, BirthID);
             } else {
-                // int.Parse throws on a non-numeric tag number; EmptyFields only guards against
-                // blank input.
-                AnimalKey = _queryService.GetAnimalKey(CurrentHerd.AnimalGroupBPNumber, int.Parse(CowNumber));
+                // A tag number that is not a number, or too large for one, matches no animal.
+                int cowNumber;
+                AnimalKey = int.TryParse(CowNumber, out cowNumber) ? _queryService.GetAnimalKey(CurrentHerd.AnimalGroupBPNumber, cowNumber) : null;
             }
 
             // Leaves AnimalKey null when no animal matches, so a later UpdateEvent would throw.

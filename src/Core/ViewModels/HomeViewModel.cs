@@ -342,7 +342,7 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 
 			if (handler != null)
 			{
-				AnimalsLoadComplete(this, new AnimalsLoadedEventArgs(animalsLoaded));
+				handler(this, new AnimalsLoadedEventArgs(animalsLoaded));
 			}
 		}
 

@@ -61,9 +61,9 @@ namespace DORVIREN.MINDAMating.Core.WebService
             var AnimalsJson = GetAnimalsJSON(animalGroupBPNumber);
 			LogHelper.Verbose(TAG, AnimalsJson);
             HerdDTO herd = JsonConvert.DeserializeObject<HerdDTO>(AnimalsJson);
-            // A JSON body of "null" or an empty string deserializes to null and is treated as an
-            // empty herd.
-            if (herd == null)
+            // A JSON body of "null" or an empty string deserializes to null and, like a herd with
+            // no animal list, is treated as an empty herd.
+            if (herd == null || herd.Animals == null)
             {
                 LogHelper.Verbose(TAG, "No animals");
                 return new List<AnimalDTO>();
