@@ -26,7 +26,7 @@ namespace DORVIREN.MINDAMating.Android
 			base.OnCreate (bundle);
 			
 			SetContentView(Resource.Layout.EventSummaryView);
-			Initilise();
+			Initialise();
 		}
 		
 		protected override void OnResume()
@@ -37,7 +37,7 @@ namespace DORVIREN.MINDAMating.Android
 			BindText();
 		}
 
-		private void Initilise()
+		private void Initialise()
 		{
 			FindViewById<TextView>(Resource.Id.titleText).Text = ViewModel.Title;
 			

@@ -106,7 +106,7 @@ namespace DORVIREN.MINDAMating.Android
             btnBack.Click += BackButton_Click;
             btnNext.Click += NextButton_Click;
 
-            FindViewById<EditText>(Resource.Id.editTextFirstEntId).TextChanged += CowBirthIDParticipantCode_TextChanged;
+            FindViewById<EditText>(Resource.Id.editTextFirstEntId).TextChanged += BullBirthIDParticipantCode_TextChanged;
             FindViewById<EditText>(Resource.Id.editTextFirstEntId).EditorAction += (sender, e) =>
             {
                 if (e.ActionId == ImeAction.Done)
@@ -141,7 +141,7 @@ namespace DORVIREN.MINDAMating.Android
                 UpdateNextButton();
             };
 
-            FindViewById<EditText>(Resource.Id.editTextSecondEntId).TextChanged += CowBirthIDSequenceNumber_TextChanged;
+            FindViewById<EditText>(Resource.Id.editTextSecondEntId).TextChanged += BullBirthIDSequenceNumber_TextChanged;
             FindViewById<EditText>(Resource.Id.editTextSecondEntId).EditorAction += (sender, e) =>
             {
                 if (e.ActionId == ImeAction.Done)
@@ -152,7 +152,7 @@ namespace DORVIREN.MINDAMating.Android
                 }
             };
 
-            FindViewById<EditText>(Resource.Id.editTextThirdEntId).TextChanged += CowBirthIDYear_TextChanged;
+            FindViewById<EditText>(Resource.Id.editTextThirdEntId).TextChanged += BullBirthIDYear_TextChanged;
             FindViewById<EditText>(Resource.Id.editTextThirdEntId).EditorAction += (sender, e) =>
             {
                 if (e.ActionId == ImeAction.Done)
@@ -288,15 +288,15 @@ namespace DORVIREN.MINDAMating.Android
             }
             else
             {
-                Action invalidBullCode = () =>
+                Action invalidBirthId = () =>
                 {
                     this.InvalidBirthIdDialog.Show();
                 };
-                this.RunOnUiThread(invalidBullCode);
+                this.RunOnUiThread(invalidBirthId);
             }
         }
 
-        private void CowBirthIDParticipantCode_TextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
+        private void BullBirthIDParticipantCode_TextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
         {
             ViewModel.BirthIDParticipantCode = FindViewById<EditText>(Resource.Id.editTextFirstEntId).Text;
 
@@ -312,13 +312,13 @@ namespace DORVIREN.MINDAMating.Android
             BindRecentlyUsedBulls();
 
         }
-        private void CowBirthIDSequenceNumber_TextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
+        private void BullBirthIDSequenceNumber_TextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
         {
             ViewModel.BirthIDSequenceNumber = FindViewById<EditText>(Resource.Id.editTextSecondEntId).Text;
             ViewModel.FilterBulls();
             BindRecentlyUsedBulls();
         }
-        private void CowBirthIDYear_TextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
+        private void BullBirthIDYear_TextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
         {
             ViewModel.BirthIDYear = FindViewById<EditText>(Resource.Id.editTextThirdEntId).Text;
             ViewModel.FilterBulls();
@@ -426,7 +426,7 @@ namespace DORVIREN.MINDAMating.Android
 
         #endregion 
 
-        #region Dialog Conttent Properties
+        #region Dialog Content Properties
 
         /// <summary>
         /// Each read builds a new dialog. The second handler skips the ID: the event is saved and

@@ -229,7 +229,7 @@ namespace DORVIREN.MINDAMating.Android
 
         #endregion
 
-        #region Dialog Conttent Properties
+        #region Dialog Content Properties
 
         /// <summary>
         /// Built afresh on each read, with only an acknowledge action.

@@ -39,7 +39,7 @@ namespace DORVIREN.MINDAMating.Android
         /// </summary>
         private bool fieldClear = false;
 
-        #region activitiy methods
+        #region activity methods
 
         protected override void OnCreate(Bundle bundle)
         {

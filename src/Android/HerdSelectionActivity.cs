@@ -160,8 +160,8 @@ namespace DORVIREN.MINDAMating.Android
                                                  // are the only way forward; nothing is loaded.
                                                  if (!MatingApplication.ConnectivityService.IsConnected)
                                                  {
-                                                     var builder = DialogContentHelper.GetBuilder(ViewModel.NoInternetConnectionDialog, this, (param0, param1) => PopulateHerds(),
-                                                                                                  (param0, param1) => Back());
+                                                     var builder = DialogContentHelper.GetBuilder(ViewModel.NoInternetConnectionDialog, this, (sender, args) => PopulateHerds(),
+                                                                                                  (sender, args) => Back());
                                                      
                                                      RunOnUiThread(() => builder.Show());
                                                      return;
@@ -219,8 +219,8 @@ namespace DORVIREN.MINDAMating.Android
                                                                            loadingLayoutRoot.Visibility = ViewStates.Gone;
                                                                            var builder = DialogContentHelper.GetBuilder(ViewModel.MINDAWebErrorLoadingHerdsDialog, 
                                                                                                                         this,
-                                                                                                                        (param0, param1) => PopulateHerds(), 
-                                                                                                                        (param0, param1) => Back());
+                                                                                                                        (sender, args) => PopulateHerds(), 
+                                                                                                                        (sender, args) => Back());
                                                                            builder.Show();
                                                                        }
                                                          );
@@ -241,7 +241,7 @@ namespace DORVIREN.MINDAMating.Android
             var noHerdsAvailableTextView = FindViewById<TextView>(Resource.Id.noHerdsAvailableTextView);
             noHerdsAvailableTextView.Visibility = ViewStates.Visible;
             
-            var helpDialogBuilder = DialogContentHelper.GetBuilder(ViewModel.NoHerdsAvailableDialog, this, (param0, param1) => StartActivity(typeof (NoHerdsHelpActivity)), null);
+            var helpDialogBuilder = DialogContentHelper.GetBuilder(ViewModel.NoHerdsAvailableDialog, this, (sender, args) => StartActivity(typeof (NoHerdsHelpActivity)), null);
             helpDialogBuilder.Show();
         }
 
@@ -264,8 +264,8 @@ namespace DORVIREN.MINDAMating.Android
         /// </summary>
         private void ShowNoInternetConnectionDialog()
         {
-            var noConnectionBuilder = DialogContentHelper.GetBuilder(ViewModel.NoInternetConnectionDialog, this, (param0, param1) => PopulateHerds(),
-                                                                     (param0, param1) => Back());
+            var noConnectionBuilder = DialogContentHelper.GetBuilder(ViewModel.NoInternetConnectionDialog, this, (sender, args) => PopulateHerds(),
+                                                                     (sender, args) => Back());
             RunOnUiThread(() =>
                               {
                                   _alert = noConnectionBuilder.Create();

@@ -78,7 +78,7 @@ namespace DORVIREN.MINDAMating.Android
             }
         }
 
-        #region Dialog Conttent Properties
+        #region Dialog Content Properties
 
         public AlertDialog InvalidDateDialog { get { return DORVIREN.MINDASuite.Core.Android.DialogContentHelper.GetBuilder(ViewModel.InvalidDate, this, (s, e) => { }, null).Create(); } }
 

@@ -80,7 +80,7 @@ namespace DORVIREN.MINDAMating.Core.Services
         void UpdateSemenBatch(SemenBatch batch);
         void RemoveSemenBatch(SemenBatch batch);
 
-        void UpdateAssociatedCow(Guid guid, int? AnimalKey, string p);
+        void UpdateAssociatedCow(Guid eventID, int? animalKey, string animalDisplayId);
 
         void UpdateAssociatedCow(AssociatedCow cow);
 

@@ -101,16 +101,16 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
         /// </summary>
         public void UpdateEvent()
         {
-            var assCow = new AssociatedCow {
+            var associatedCow = new AssociatedCow {
                 Id = Guid.NewGuid(),
                 AnimalEventID = Event.Id,
                 AnimalKey = AnimalKey.Value,
                 AnimalDisplayID = FindByBirthId ? BirthID : CowNumber,
                 Warnings = GetAnimalWarnings(AnimalKey.Value)
             };
-            _queryService.UpdateAssociatedCow(assCow);
+            _queryService.UpdateAssociatedCow(associatedCow);
             // Inserted at index 0 so the most recently added cow comes first in the list.
-            Event.AssociatedCows.Insert(0, assCow);
+            Event.AssociatedCows.Insert(0, associatedCow);
         }
 
         public void DeleteAssociatedCow(AssociatedCow animal)
@@ -252,16 +252,16 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
                 if (daysSinceLastEvent == 0) {
                     message = "Heat today";
                 } else if (daysSinceLastEvent < 18) {
-                    var daysum = daysSinceLastEvent > 1 ? "s" : string.Empty;
-                    message = String.Format("Heat {0} day{1} ago", daysSinceLastEvent, daysum);
+                    var plural = daysSinceLastEvent > 1 ? "s" : string.Empty;
+                    message = String.Format("Heat {0} day{1} ago", daysSinceLastEvent, plural);
                 }
             } else if (!IsHeat && animal.LastMatingDate != null) {
                 daysSinceLastEvent = (DateTime.Now.Date - animal.LastMatingDate.Value.Date).Days;
                 if (daysSinceLastEvent == 0) {
                     message = "Mated today";
                 } else if (daysSinceLastEvent < 18) {
-                    var daysum = daysSinceLastEvent > 1 ? "s" : string.Empty;
-                    message = String.Format("Mated {0} day{1} ago", daysSinceLastEvent, daysum);
+                    var plural = daysSinceLastEvent > 1 ? "s" : string.Empty;
+                    message = String.Format("Mated {0} day{1} ago", daysSinceLastEvent, plural);
                 }
             }
 

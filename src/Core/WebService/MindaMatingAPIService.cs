@@ -58,9 +58,9 @@ namespace DORVIREN.MINDAMating.Core.WebService
 
 		public IEnumerable<AnimalDTO> GetAnimals(string animalGroupBPNumber)
 		{
-            var AnimalsJson = GetAnimalsJSON(animalGroupBPNumber);
-			LogHelper.Verbose(TAG, AnimalsJson);
-            HerdDTO herd = JsonConvert.DeserializeObject<HerdDTO>(AnimalsJson);
+            var animalsJson = GetAnimalsJSON(animalGroupBPNumber);
+			LogHelper.Verbose(TAG, animalsJson);
+            HerdDTO herd = JsonConvert.DeserializeObject<HerdDTO>(animalsJson);
             // A JSON body of "null" or an empty string deserializes to null and, like a herd with
             // no animal list, is treated as an empty herd.
             if (herd == null || herd.Animals == null)
