@@ -179,11 +179,11 @@ namespace DORVIREN.MINDAMating.Android
 
                 // Second Delete with the caret at the start of an empty-at-front year field:
                 // remove the last participant code character and jump back into that field.
-                if (e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down && FindViewById<EditText>(Resource.Id.editTextThirdEntId).SelectionStart == 0 && fieldClear == true)
+                if (e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down && FindViewById<EditText>(Resource.Id.editTextThirdEntId).SelectionStart == 0 && fieldClear)
                 {
                     EditText editText = FindViewById<EditText>(Resource.Id.editTextFirstEntId);
                     if (editText.Text.Length > 0)
-                        editText.Text = editText.Text.Remove(editText.Text.Length - 1, (1));
+                        editText.Text = editText.Text.Remove(editText.Text.Length - 1, 1);
                     fieldClear = false;
                     editText.RequestFocus();
                     editText.SetSelection(editText.Text.Length);
@@ -196,11 +196,11 @@ namespace DORVIREN.MINDAMating.Android
             };
             FindViewById<EditText>(Resource.Id.editTextSecondEntId).KeyPress += (sender, e) =>
             {
-                if (e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down && FindViewById<EditText>(Resource.Id.editTextSecondEntId).SelectionStart == 0 && fieldClear == true)
+                if (e.KeyCode == Keycode.Del && e.Event.Action == KeyEventActions.Down && FindViewById<EditText>(Resource.Id.editTextSecondEntId).SelectionStart == 0 && fieldClear)
                 {
                     EditText editText = FindViewById<EditText>(Resource.Id.editTextThirdEntId);
                     if (editText.Text.Length > 0)
-                        editText.Text = editText.Text.Remove(editText.Text.Length - 1, (1));
+                        editText.Text = editText.Text.Remove(editText.Text.Length - 1, 1);
                     fieldClear = false;
                     editText.RequestFocus();
                     editText.SetSelection(editText.Text.Length);

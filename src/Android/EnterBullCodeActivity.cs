@@ -186,7 +186,6 @@ namespace DORVIREN.MINDAMating.Android
                 this.InvalidBullCodeDialog.Show();
             };
 
-            var enteredBullCode = this.FindViewById<EditText>(Resource.Id.editTextFirstEntId).Text;
             if (ViewModel.IsBullCodeValid())
             {
                 ViewModel.UpdateEvent();

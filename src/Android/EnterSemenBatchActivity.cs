@@ -108,7 +108,6 @@ namespace DORVIREN.MINDAMating.Android
 		
 		private void NextButton_Click(object sender, EventArgs e)
 		{
-			Action action = null;
 			// A code can pass CanNext and still fail here; then the event is not updated and a
 			// dialog is shown instead of navigating.
 			if(ViewModel.IsBatchCodeValid)
@@ -129,10 +128,7 @@ namespace DORVIREN.MINDAMating.Android
 			}
 			else
 			{
-				if(action == null)
-					action = () => InvalidBatchCodeDialog.Show();
-				
-				RunOnUiThread(action);
+				RunOnUiThread(() => InvalidBatchCodeDialog.Show());
 			}
 		}
 		

@@ -106,7 +106,7 @@ namespace DORVIREN.MINDAMating.Android
                 FindViewById<Button>(Resource.Id.next_button).Enabled = ViewModel.CanNext;
             };
             FindViewById<EditText>(Resource.Id.registration_number_edittext).TextChanged += CowNumber_TextChanged;
-            FindViewById<RelativeLayout>(Resource.Id.find_animal_main_content).ViewTreeObserver.GlobalLayout += ViewTreeObserver_GlobalLayout; ;
+            FindViewById<RelativeLayout>(Resource.Id.find_animal_main_content).ViewTreeObserver.GlobalLayout += ViewTreeObserver_GlobalLayout;
             FindViewById<EditText>(Resource.Id.birth_id_cow_number_edittext).EditorAction += (sender, e) =>
             {
                 if (e.ActionId == ImeAction.Done)
@@ -226,7 +226,7 @@ namespace DORVIREN.MINDAMating.Android
                 };
 
             //Check whether or not the Minda Lookup app is installed
-            ViewModel.LookupInstalled = (PackageManager.GetLaunchIntentForPackage("nz.co.minda.lookup")) != null;
+            ViewModel.LookupInstalled = PackageManager.GetLaunchIntentForPackage("nz.co.minda.lookup") != null;
 
             ListView addedCowList = FindViewById<ListView>(Resource.Id.added_cow_list);
             // hide keyboard when user clicks an item and not the Lookup buttons

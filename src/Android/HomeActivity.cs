@@ -77,7 +77,7 @@ namespace DORVIREN.MINDAMating.Android
 			LogHelper.Info(TAG, "OnCreate");
 			base.OnCreate(bundle);
 
-			AccountManagerHelper.ResetActivity = typeof(DORVIREN.MINDAMating.Android.HomeActivity);
+			AccountManagerHelper.ResetActivity = typeof(HomeActivity);
 
             // An intent carrying the boolean extra "Finish" set to true closes this activity.
             if (Intent.Extras != null && Intent.Extras.Get("Finish") != null && Intent.Extras.GetBoolean("Finish"))
@@ -137,7 +137,7 @@ namespace DORVIREN.MINDAMating.Android
 
 			// BindRow and AnimateSync do their own UI work through RunOnUiThread, so this handler
 			// does not marshal.
-			MatingApplication.UploadService.UploadStart += _uploadStart = (DORVIREN.MINDAMating.Core.Domain.Model.AnimalEvent animalEvent) => {
+			MatingApplication.UploadService.UploadStart += _uploadStart = (AnimalEvent animalEvent) => {
 				LogHelper.Info(TAG, "UploadStart triggered, binding list adaptor");
 				BindRow(animalEvent);
 				AnimateSync();
@@ -161,7 +161,7 @@ namespace DORVIREN.MINDAMating.Android
 
 					// Tapping the notification brings back this activity. With SingleTask, a
 					// running instance receives it through OnNewIntent.
-					var resultIntent = new Intent(this, typeof(DORVIREN.MINDAMating.Android.HomeActivity));
+					var resultIntent = new Intent(this, typeof(HomeActivity));
 					var resultPendingIntent = PendingIntent.GetActivity(this, 0, resultIntent, 0);
 					builder.SetContentIntent(resultPendingIntent);
 
@@ -174,11 +174,11 @@ namespace DORVIREN.MINDAMating.Android
 				Bind();
 				FinishSync();
 			};
-			MatingApplication.UploadService.UploadSuccess += _uploadSuccess = (DORVIREN.MINDAMating.Core.Domain.Model.AnimalEvent ae)  => {
+			MatingApplication.UploadService.UploadSuccess += _uploadSuccess = (AnimalEvent ae)  => {
 				LogHelper.Info(TAG, "UploadSuccess triggered, binding list adaptor");
 				BindRow(ae);
 			};
-			MatingApplication.UploadService.UploadFail += _uploadFail = (DORVIREN.MINDAMating.Core.Domain.Model.AnimalEvent ae, string m) => {
+			MatingApplication.UploadService.UploadFail += _uploadFail = (AnimalEvent ae, string m) => {
 				LogHelper.Info(TAG, "UploadFail triggered, binding list adaptor");
 				BindRow(ae);
 			};
@@ -423,7 +423,7 @@ namespace DORVIREN.MINDAMating.Android
 				var intent = new Intent (ApplicationContext, assembly.GetType (item.ClassFullName));
 				intent.PutExtra ("IsRestore", true);
 				LogHelper.Info(TAG, "Data count: {0}",item.Data.Count);
-				foreach (var dataItem in ((ActivityState)item).Data) {
+				foreach (var dataItem in item.Data) {
 					bool bValue;
 					// Values that parse as booleans, such as "True" or "false", become boolean
 					// extras. Anything else, such as "1", stays a string.
@@ -488,7 +488,6 @@ namespace DORVIREN.MINDAMating.Android
 				var view = menuHerds.GetView(i, null, null);
 				// Declared inside the loop so each click handler captures its own herd.
 				var herd = menuHerds[i];
-				var menuItemStatus = view.FindViewById<View> (Resource.Id.menu_item_status);
 				view.Click += (sender, args) => {
 					HerdMenuItem_Click(herd);
 				};
@@ -513,7 +512,7 @@ namespace DORVIREN.MINDAMating.Android
 		/// </summary>
 		private void BindRow(AnimalEvent animalEvent){
 			ViewModel.LoadRecentMatingEvents();
-			var adapter = ((ListView)FindViewById<ListView> (Resource.Id.listview_recent_events)).Adapter as RecentEventsAdapter;
+			var adapter = FindViewById<ListView> (Resource.Id.listview_recent_events).Adapter as RecentEventsAdapter;
 			RunOnUiThread (() => {
 				var recentItem = adapter == null ? null : adapter.Events.FirstOrDefault (x => x.Event.Id == animalEvent.Id);
 				if(recentItem != null){
@@ -532,7 +531,7 @@ namespace DORVIREN.MINDAMating.Android
 		private void RecentEvent_ItemClick(object sender, AdapterView.ItemClickEventArgs e){
 			ViewModel.TrackViewEventGroup();
 			var listView = FindViewById<ListView>(Resource.Id.listview_recent_events);
-			var adapter = ((ListView)listView).Adapter as RecentEventsAdapter;
+			var adapter = listView.Adapter as RecentEventsAdapter;
 			var recentMating = adapter [e.Position];
 			// Only events with more than one cow open the detail screen.
 			if (recentMating.Cows.Count > 1) {
@@ -562,21 +561,18 @@ namespace DORVIREN.MINDAMating.Android
 
 		private void CheckAccountManager()
 		{
-			Action show = null;
 			// A token is requested when online, or when no account exists so one can be created.
 			// Offline with a stored account, the completion handler is called directly instead.
 			if (MatingApplication.IsConnected || AccountManagerHelper.GetAccount() == null) {
 				LogHelper.Info (TAG, "Setting up sign in");
 
 				if (AccountManagerHelper.GetAccount () == null) {
-					show = () => {
+					RunOnUiThread (() => {
 						var loadingLayout = FindViewById<View>(Resource.Id.loading);
 						loadingLayout.FindViewById<TextView>(Resource.Id.loading_text).Text = "Signing in...";
 						LogHelper.Verbose (TAG, "Showing sign in loading screen");
 						loadingLayout.Visibility = ViewStates.Visible;
-					};
-
-					RunOnUiThread (show);
+					});
 				}
 
 				AccountManagerHelper.GetAuthToken (this, TokenType, true,true);
@@ -586,18 +582,16 @@ namespace DORVIREN.MINDAMating.Android
 		}
 
 		private void SetCurrentHerd(string animalGroupBPNumber, bool foreground = false){
-			Action show = null;
 			LogHelper.Verbose (TAG, "Setting current herd to {0}", animalGroupBPNumber);
 			// The loading screen is shown only when the herd has no local animals or the load is
 			// forced. Otherwise the switch happens without it. AnimalsLoaded hides it again.
 			if(!ViewModel.AnimalsExistForHerd(animalGroupBPNumber) || foreground){
-				show = () => {
+				RunOnUiThread(() => {
 					var loadingLayout = FindViewById<View>(Resource.Id.loading);
 					loadingLayout.FindViewById<TextView>(Resource.Id.loading_text).Text = "Loading animals...";
 					LogHelper.Verbose (TAG, "Loading layout is visible");
 					loadingLayout.Visibility = ViewStates.Visible;
-				};
-				RunOnUiThread(show);
+				});
 			}
 
 			ViewModel.SelectHerd (animalGroupBPNumber, foreground);
@@ -754,13 +748,11 @@ namespace DORVIREN.MINDAMating.Android
 
 		private void AccountManagerHelper_SignInCompleted(object sender, SignInCompletedEventArgs e)
 		{
-			Action hide = null;
 			if (e.Exception) {
-				hide = () => {
+				RunOnUiThread(() => {
 					var loadingLayout = FindViewById<View>(Resource.Id.loading);
 					loadingLayout.Visibility = ViewStates.Gone;
-				};
-				RunOnUiThread(hide);
+				});
 
 				_promptForAccount = true;
 			}

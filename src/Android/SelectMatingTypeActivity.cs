@@ -53,7 +53,7 @@ namespace DORVIREN.MINDAMating.Android
             var listAdapter = new EnumListAdapter<EventType>(this, displayableOptions);
             
 			dataList.Adapter = listAdapter;
-			dataList.ItemClick += new EventHandler<AdapterView.ItemClickEventArgs>(ListView_ItemClick);
+			dataList.ItemClick += ListView_ItemClick;
             
             if(ViewModel.Event.EventType.HasValue)
             {
@@ -69,7 +69,7 @@ namespace DORVIREN.MINDAMating.Android
 			var listView = sender as ListView;
 			var adapter = listView.Adapter as EnumListAdapter<EventType>;
 			adapter.UpdateSelectedItem(e.Position, listView);
-			var item = adapter[(int)e.Position];
+			var item = adapter[e.Position];
 			
 			ViewModel.UpdateEvent(item); 
 			

@@ -44,7 +44,7 @@ namespace DORVIREN.MINDAMating.Android
             var listAdapter = new EnumListAdapter<Product>(this, displayableOptions);
             
 			dataList.Adapter = listAdapter;
-			dataList.ItemClick += new EventHandler<AdapterView.ItemClickEventArgs>(ListView_ItemClick);
+			dataList.ItemClick += ListView_ItemClick;
 			
 			if( ViewModel.Event.Product != null )
 			{
@@ -59,7 +59,7 @@ namespace DORVIREN.MINDAMating.Android
 			var listView = sender as ListView;
 			var adapter = listView.Adapter as EnumListAdapter<Product>;
 			adapter.UpdateSelectedItem(e.Position, listView);
-			var item = adapter[(int)e.Position];
+			var item = adapter[e.Position];
 			
 			
 			var intent = new Intent(this, typeof(EnterBullCodeActivity));

@@ -214,12 +214,10 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 		{
 			get 
 			{
-				string message = "The Birth ID entered is in an invalid format.";
-
 				return new DialogContent 
 				{ 
 					Title = "Invalid Birth ID",
-					Message = message,
+					Message = "The Birth ID entered is in an invalid format.",
 					PositiveButtonText = "Re-type ID",
 					NegativeButtonText = "Skip ID"
 				}; 
@@ -230,12 +228,10 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 		{
 			get 
 			{
-				string mssg = "That birth ID does not exist in the current herd.";
-				
 				return new DialogContent 
 				{ 
 					Title = Title + " Not Found",
-					Message = mssg,
+					Message = "That birth ID does not exist in the current herd.",
 					PositiveButtonText = "Try again"
 				}; 
 			}

@@ -114,12 +114,10 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 		{
 			get 
 			{
-				string message = "The Bull Code entered is in an invalid format.";
-
 				return new DialogContent 
 				{ 
 					Title = "Invalid Bull Code",
-					Message = message,
+					Message = "The Bull Code entered is in an invalid format.",
 					PositiveButtonText = "Re-type Bull Code"
 				}; 
 			}

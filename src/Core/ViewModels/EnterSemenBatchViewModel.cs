@@ -90,10 +90,9 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
         public DialogContent InvalidBatchCodeDialog
         {
             get {
-                var content = "The Batch Number entered is in an invalid format.";
                 return new DialogContent {
                     Title = "Invalid Batch Number",
-                    Message = content,
+                    Message = "The Batch Number entered is in an invalid format.",
                     PositiveButtonText = "Re-type Batch Number"
                 };
             }

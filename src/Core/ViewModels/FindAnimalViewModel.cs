@@ -140,10 +140,9 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
         public DialogContent MaleAnimalSelectedDialog
         {
             get {
-                var content = "Only female animals can be selected.";
                 return new DialogContent {
                     Title = "Male Animal",
-                    Message = content,
+                    Message = "Only female animals can be selected.",
                     PositiveButtonText = "Try again"
                 };
             }

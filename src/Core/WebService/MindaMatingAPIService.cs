@@ -52,8 +52,7 @@ namespace DORVIREN.MINDAMating.Core.WebService
             LogHelper.Verbose(TAG, "Got Token");
             var url = string.Format("{0}/Services/ITOperations.Mobile/v{1}/matinganimals/{2}", AppConstants.MINDA_API_URL, "0", animalGroupBPNumber);
             LogHelper.Verbose(TAG, "url: {0}", url);
-            var requestResult = _oAuth2Client.GetRequest(url, accessToken);
-            return requestResult;
+            return _oAuth2Client.GetRequest(url, accessToken);
         }
 
 		public IEnumerable<AnimalDTO> GetAnimals(string animalGroupBPNumber)

@@ -71,7 +71,7 @@ namespace DORVIREN.MINDAMating.Core.Domain.Model
                 // The stored integer is cast straight to the enum; ids written before the enum
                 // order changed would map to different members.
                 if (EventTypeId == null) return null;
-                return (EventType)(int)EventTypeId;
+                return (EventType)EventTypeId;
             }
             set
             {
@@ -100,7 +100,7 @@ namespace DORVIREN.MINDAMating.Core.Domain.Model
             get
             {
                 if (ProductId == null) return null;
-                return (Product)(int)ProductId;
+                return (Product)ProductId;
             }
             set
             {
