@@ -107,7 +107,7 @@ namespace DORVIREN.MINDAMating.Core.ViewModels
 			{
 				return true;
 			}
-			return BullCode != null && Regex.IsMatch(BullCode, @"^\d{6}$");
+			return BullCode != null && Regex.IsMatch(BullCode, MatingAppConstants.DORVIRENBullCodeFormat);
 		}
 
 		public DialogContent InvalidBullCodeDialog
