@@ -43,11 +43,11 @@ namespace DORVIREN.MINDAMating.Core.Services
                                                    .ToList();
 
         LogHelper.Info("MenuHerdsQuery", "Retrieving all herds with unsent events against them");
-        // Despite the variable name, these are events with at least one cow not yet uploaded, and
-        // each event's AssociatedCows holds only those cows.
-        List<AnimalEvent> sentEvents = GetUnsentEvents();
+        // These are events with at least one cow not yet uploaded, and each event's
+        // AssociatedCows holds only those cows.
+        List<AnimalEvent> unsentEvents = GetUnsentEvents();
 
-        List<MenuHerd> allMenuHerds = sentEvents.GroupBy(x => x.AnimalGroupBPNumber)
+        List<MenuHerd> allMenuHerds = unsentEvents.GroupBy(x => x.AnimalGroupBPNumber)
                                                 .Select(x => new MenuHerd
                                                              {
                                                                AnimalGroupBPNumber = x.Key,
